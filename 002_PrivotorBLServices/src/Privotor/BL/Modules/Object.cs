@@ -1,0 +1,6 @@
+using System;
+
+namespace Privotor.BL.Modules
+{
+    public delegate Object Object_Void();
+}

@@ -1,0 +1,14 @@
+using System;
+using PhantomDb.Entidades;
+
+namespace Privotor.Data.DAO
+{
+    public class MoneyDAO : EasyPhantom.DAO.AbstractDAO<Privotor.Entities.Money>
+    {
+        public DateTime GetMoneyDate( string moneyId )
+        {
+            Privotor.Entities.Money money = Get( Entities.Money.T.Idmoney + "='" + QueryHelper.EscapeString(moneyId) + "'", Entities.Money.T.Updated);
+            return money.Updated;
+        }
+    }
+}

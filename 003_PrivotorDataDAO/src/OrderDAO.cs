@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Generic;
+using PhantomDb.Entidades;
+using System.IO;
+using Phantom.Web.Helpers;
+
+namespace Privotor.Data.DAO
+{
+    public class OrderDAO : EasyPhantom.DAO.AbstractDAO<Privotor.Entities.Order>
+    {
+        public static object findErrorLocker = new Object();
+
+        private void LogOrder(int orderId)
+        {
+            lock (findErrorLocker)
+            {
+                string filePath = Path.Combine(@"Logs", String.Format(@"finderror1_{0:yyyy-MM-dd}.txt", DateTime.Now));
+                using (StreamWriter stream = new StreamWriter(filePath, true))
+                {
+                    stream.WriteLine( );
+                    stream.WriteLine( );
+                    stream.WriteLine( "/**********************************" );
+                    stream.WriteLine(" * "); 
+                    stream.WriteLine( " * " + String.Format(@"Orden	{0}", orderId));
+                    stream.WriteLine( " * " + String.Format(@"Fecha	{0:dd-MM-yyyy HH:mm:ss}", DateTime.Now));
+                    stream.WriteLine(" * "); 
+                    stream.WriteLine( " ********************************** */" );
+                    stream.WriteLine( );
+                    stream.Close();
+                }
+            }
+        }
+	
+        public override void Update(Privotor.Entities.Order row)
+        {
+            LogOrder( row.Idorder );
+            base.Update(row);
+        }
+        public override void Update(Privotor.Entities.Order row, Privotor.Entities.Order oldRow)
+        {
+            LogOrder( row.Idorder );
+            base.Update(row, oldRow);
+        }
+
+        public List<Privotor.Entities.Order> ListOpennedFromColaborator( string workerId )
+        {
+            List<Entities.Order> orders = List(Privotor.Entities.Order.T.Statuss + @"=" + ((int)EstadosOrden.Abierto).ToString() + @" AND " + 
+                Privotor.Entities.Order.T.Idorder + @" IN (SELECT " + Privotor.Entities.Orderitem.T.Order_idorder + @" FROM " +
+                Privotor.Entities.Orderitem.T._Name + @" WHERE " + Privotor.Entities.Orderitem.T.Worker + @"='" + QueryHelper.EscapeString(workerId) + @"')");
+            return orders;
+        }
+
+        public List<Privotor.Entities.Order> ListOpenned()
+        {
+            List<Entities.Order> orders = List(Privotor.Entities.Order.T.Statuss + @"=" + ((int)EstadosOrden.Abierto).ToString() + @" AND " +
+                Privotor.Entities.Order.T.Idorder + @" IN (SELECT " + Privotor.Entities.Orderitem.T.Order_idorder + @" FROM " +
+                Privotor.Entities.Orderitem.T._Name + @")");
+            return orders;
+        }
+    }
+}

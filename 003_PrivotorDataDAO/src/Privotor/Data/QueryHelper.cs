@@ -1,0 +1,55 @@
+using System;
+using PhantomDb.Entidades;
+
+namespace Privotor.Data
+{
+    public class QueryHelper
+    {
+        public static string UserNotDeleted
+        {
+            get { return Privotor.Entities.User.T.Status + @" NOT IN (" + 
+                ((int)EstadosUsuario.Eliminado).ToString() + @"," + ((int)EstadosUsuario.Precargado).ToString() + @")"; }
+        }
+
+        public static string UserColaborator
+        {
+            get { return Privotor.Entities.User.T.Type + "=" + ((int)TipoUsuario.Productor).ToString(); }
+        }
+
+        public static string UserAdmin
+        {
+            get { return "(" + Privotor.Entities.User.T.Type + "=" + ((int)TipoUsuario.Administrador).ToString() + @" OR " + Privotor.Entities.User.T.Iduser + " IN ( SELECT " + Privotor.Entities.Admin.T.User_iduser + " FROM " + Privotor.Entities.Admin.T._Name + "))"; }
+        }
+
+        public static string UserSupervisor
+        {
+            get { return Privotor.Entities.User.T.Type + "=" + ((int)TipoUsuario.Supervisor).ToString(); }
+        }
+
+        public static string UserChildNotDeleted
+        {
+            get { return Privotor.Entities.Contador.T.User_iduser + " IN (SELECT " + Privotor.Entities.User.T.Iduser +
+                " FROM " + Privotor.Entities.User.T._Name + " WHERE " + Privotor.Entities.User.T.Status  + " NOT IN (" +
+                ((int)EstadosUsuario.Eliminado).ToString() + @"," + ((int)EstadosUsuario.Precargado).ToString() + @"))"; }
+        }
+
+        public static string UserConnected( string userId, int interval, int multiplier )
+        {
+            return Privotor.Entities.User.T.Iduser + @"='" + EscapeString(userId) + @"' AND " + UsersConnected( interval , multiplier );
+        }
+
+        public static string UsersConnected(int interval, int multiplier)
+        {
+            return Privotor.Entities.User.T.Connected + @"=TRUE AND " +
+                @"TIMESTAMPDIFF(second,'" + DateTime.Now.ToString(@"yyyy-MM-dd HH:mm:ss") + @"'," + Privotor.Entities.User.T.Connectionsignal + @")<" +
+                (interval * multiplier).ToString();
+        }
+
+        internal static string EscapeString(string value)
+        {
+            if (value == null)
+                return null;
+            return value.Replace(@"\", @"\\").Replace("'", "''");
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using PhantomDb.Entidades;
+
+namespace Privotor.Data.DAO
+{
+    public class RejectedOrderDAO : EasyPhantom.DAO.AbstractDAO<Privotor.Entities.Rejectedorder>
+    {
+    }
+}

@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Generic;
+using PhantomDb.Entidades;
+
+namespace Privotor.Data.DAO
+{
+    public class TransferToDAO : EasyPhantom.DAO.AbstractDAO<Privotor.Entities.Transferto>
+    {
+        public IEnumerable<Entities.Transferto> List(DateTime? minDate, DateTime? maxDate)
+        {
+			List<string> wheres = new List<string>( );
+			if (minDate.HasValue)
+			{
+				wheres.Add( 
+					String.Format( "{0}>='{1:yyyy-MM-dd}' ", Privotor.Entities.Transferto.T.Transferdate , minDate));
+			}
+			if (maxDate.HasValue)
+			{
+				wheres.Add(
+					String.Format( "{0}<='{1:yyyy-MM-dd}' ", Privotor.Entities.Transferto.T.Transferdate , maxDate));
+			}
+			if (wheres.Count == 0)
+			{
+				return List( );
+			}
+			else
+			{
+				return List(string.Join(" AND ", wheres.ToArray( )));
+			}
+        }
+    }
+}
