@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Privotor.Entities;
 using Privotor.Data.DAO;
-using EasyPhantom;
 using Common.Exceptions;
 using Common.Validators;
 using Privotor.Entities.Enums;
@@ -15,11 +14,7 @@ using Privotor.BL.Modules;
 using Common.Helpers;
 using Privotor.Entities.Classes;
 using PhantomDb.Helpers;
-using Common.Mail;
 using Privotor.Services.Const;
-using PhantomDb.Filters;
-using PhantomDb.Rules;
-using PhantomDb.Report.Exceptions;
 using System.Web.Script.Serialization;
 
 namespace Privotor.BL.Services
@@ -84,9 +79,9 @@ namespace Privotor.BL.Services
                                 Message = msj,
                                 Notifdate = currentOrder.Creationdate,
                                 Other = Order.T._Name + ":" + newOrder.Idorder,
-                                Type = (short)TNotification.OrdenCreada,
+                                Type = (short)NotificationType.OrderCreated,
                                 User_iduser = admin.Iduser,
-                                Viewed = (short)EBool.No
+                                Viewed = 0
                             });
                         }
                         catch (Common.Exceptions.Excepcion ex)
@@ -178,7 +173,7 @@ namespace Privotor.BL.Services
         public List<User> ListUsersToDelete()
         {
             var dao = new UserDAO();
-            return dao.List(User.T.Status + "=" + (short)EStatus.Activo);
+            return dao.List(User.T.Status + "=" + (short)UserState.Confirmed);
         }
 
         public List<User> FilterUsers(List<User> users, string search)
@@ -189,7 +184,7 @@ namespace Privotor.BL.Services
         public void DeleteUser(ISessionManager session, User user, bool suspend, string motivo)
         {
             var dao = new UserDAO();
-            user.Status = (short)(suspend ? EStatus.Suspendido : EStatus.Eliminado);
+            user.Status = (short)(suspend ? UserState.Suspended : UserState.Deactivated);
             user.Motivoeliminado = motivo;
             dao.Update(user, User.T.Status, User.T.Motivoeliminado);
             try
@@ -200,7 +195,7 @@ namespace Privotor.BL.Services
                     Data = user.Iduser,
                     Iduser = session.UserId,
                     M_date = DateTime.Now,
-                    M_type = (short)EUser_History.UsuarioEliminado,
+                    M_type = (short)UserHistoryType.UserDelete,
                     Message = "Usuario eliminado"
                 });
             }
@@ -209,7 +204,7 @@ namespace Privotor.BL.Services
 
         public void CreateClient(string username, string password, string name, string lname, string tel1, string tel2, string mail, string skype, string cuit, DateTime nacimiento, string cloudRoot, ICloudService cloud)
         {
-            var newUser = CreateUser(UserType.Cliente, username, password, name, lname, tel1, tel2, mail, skype);
+            var newUser = CreateUser(UserType.Client, username, password, name, lname, tel1, tel2, mail, skype);
             var contDao = new ContadorDAO();
             var contador = contDao.Insert(new Contador()
             {
@@ -234,7 +229,7 @@ namespace Privotor.BL.Services
 
         public User RegisterClient(string username, string password, string name, string lname, string tel1, string tel2, string mail, string skype, string cuit, DateTime nacimiento, string cloudRoot, ICloudService cloud, INotificationService notif)
         {
-            var newUser = CreateUser(UserType.Cliente, username, password, name, lname, tel1, tel2, mail, skype);
+            var newUser = CreateUser(UserType.Client, username, password, name, lname, tel1, tel2, mail, skype);
             var contDao = new ContadorDAO();
             var contador = contDao.Insert(new Contador()
             {
@@ -267,7 +262,7 @@ namespace Privotor.BL.Services
                     Message = "El cliente " + username + ", " + lname + " " + name + " se ha registrado en contagestión.",
                     Notifdate = DateTime.Now,
                     Other = String.Empty,
-                    Type = (short)TNotification.Prueba
+                    Type = (short)NotificationType.NewUser
                 };
                 notif.NotifyToAdmins(notifi);
             }
@@ -279,7 +274,7 @@ namespace Privotor.BL.Services
                     amessage: "El cliente " + username + ", " + lname + " " + name + " se ha registrado en contagestión.")
                 {
                     Other = username,
-                    Type = (short)TNotification.Prueba
+                    Type = (short)NotificationType.NewUser
                 };
                 notif.MailToAdmins(notification, this.mailSv);
             }
@@ -318,7 +313,7 @@ namespace Privotor.BL.Services
         public void CreateColaborator(string username, string password, string name, string lname, string tel1, string tel2, string mail, string skype, string cuit, int bankId, string cbu, string accountType, string account, string description, string titular, string sucNumb, string sucLocation)
         {
             ValidateColaborator(cbu, account, titular, accountType);
-            var newUser = CreateUser(UserType.Colaborador, username, password, name, lname, tel1, tel2, mail, skype);
+            var newUser = CreateUser(UserType.Colaborator, username, password, name, lname, tel1, tel2, mail, skype);
             var colabDao = new ColaboratorDAO();
             var colaborador = colabDao.Insert(new Worker
             {
@@ -358,7 +353,7 @@ namespace Privotor.BL.Services
                 Mail = mail,
                 Skype = skype,
                 Type = (short)type,
-                Status = (short)EStatus.Activo,
+                Status = (short)UserState.Confirmed,
                 Registerdate = DateTime.Now
             });
             if (user == null)
@@ -580,7 +575,7 @@ namespace Privotor.BL.Services
                     Data = newTransfer.Idtransfer.ToString(),
                     Iduser = session.UserId,
                     M_date = DateTime.Now,
-                    M_type = (short)EUser_History.PagarColaborador,
+                    M_type = (short)UserHistoryType.ColabPay,
                     Message = "Pago por $" + amount + " a " + userId
                 });
             }
@@ -606,12 +601,12 @@ namespace Privotor.BL.Services
         public void ReopenArchivedPPS(Order order)
         {
             var odao = new OrderDAO();
-            order.Statuss = (short)EOrder_Status.Editable;
+            order.Statuss = (short)OrderStatus.Openned;
             var cdDao = new CreditDischargeDAO();
             cdDao.Delete(
                 Creditdischarge.T.Tag + " IS NOT NULL AND " +
                 Creditdischarge.T.Tag + "='" + order.Idorder + "'AND " +
-                Creditdischarge.T.Type + "=" + (short)ECredit_Type.ORDEN);
+                Creditdischarge.T.Type + "=" + (short)DischargeType.Order);
             odao.Update(order, Order.T.Statuss);
         }
 
@@ -691,7 +686,7 @@ namespace Privotor.BL.Services
             var notDao = new NotificationDAO();
             notDao.ExecuteQuery(
             "UPDATE " + Notification.T._Name + " SET " + Notification.T.Viewed + "=1" +
-            " WHERE " + Notification.T.Type + "='" + (int)TNotification.NuevoPagoPendiente + "' AND " + Notification.T.Other + "='" + alert.Idpayrequest + "' AND " + Notification.T.Viewed + "=0 ");
+            " WHERE " + Notification.T.Type + "='" + (int)NotificationType.PayAlert + "' AND " + Notification.T.Other + "='" + alert.Idpayrequest + "' AND " + Notification.T.Viewed + "=0 ");
         }
 
         public void RejectPay(IUserService userSv, User user, Payrequest alert, string motivation)
@@ -710,16 +705,16 @@ namespace Privotor.BL.Services
             var notDao = new NotificationDAO();
             notDao.ExecuteQuery(
             "UPDATE " + Notification.T._Name + " SET " + Notification.T.Viewed + "=1" +
-            " WHERE " + Notification.T.Type + "='" + (int)TNotification.NuevoPagoPendiente + "' AND " + Notification.T.Other + "='" + alert.Idpayrequest + "' AND " + Notification.T.Viewed + "=0 ");
+            " WHERE " + Notification.T.Type + "='" + (int)NotificationType.PayAlert + "' AND " + Notification.T.Other + "='" + alert.Idpayrequest + "' AND " + Notification.T.Viewed + "=0 ");
             //Notificar al cliente
             notDao.Insert(new Notification()
             {
                 Message = "Pago " + alert.Idpayrequest + " rechazado: " + motivation,
                 Notifdate = DateTime.Now,
                 Other = alert.Idpayrequest.ToString(),
-                Type = (short)TNotification.PagoRechazado,
+                Type = (short)NotificationType.PayRejected,
                 User_iduser = alert.User_client,
-                Viewed = (short)EBool.No
+                Viewed = 0
             });
         }
 
@@ -750,7 +745,7 @@ namespace Privotor.BL.Services
                     Data = serializer.Serialize(transferto),
                     Iduser = session.UserId,
                     M_date = DateTime.Now,
-                    M_type = (short)(edit ? EUser_History.CorregirPago : EUser_History.EliminarPago),
+                    M_type = (short)(edit ? UserHistoryType.EditTranster : UserHistoryType.DeleteTransfer),
                     Message = String.Format("{0} pago {1} a {2} por ${3}", (edit ? "Editar" : "Eliminar"), transferto.Idtransfer, colabId, amount)
                 });
             }

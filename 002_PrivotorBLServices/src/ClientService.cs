@@ -12,6 +12,7 @@ using Privotor.Data;
 using Common;
 using Privotor.Entities.Classes;
 using Common.Validators;
+using Privotor.Entities.Enums;
 
 namespace Privotor.BL.Services
 {
@@ -156,7 +157,7 @@ namespace Privotor.BL.Services
                             // this block as Type 1. Only their new items start as
                             // Materialization_Asigned.
                             if (logged.Type != 1)
-                                item.Statuss = (short)Orderitem.Status.Materialization_Asigned;
+                                item.Statuss = (short)OrderItemStatus.Unstarted;
                             item.Order_idorder = currentOrder.Idorder;
                             item.UpdateTotal();
                             dao2.Insert(item);
@@ -322,7 +323,7 @@ namespace Privotor.BL.Services
             // 15.
             foreach (Orderitem itm in itms)
             {
-                if (itm.Statuss != (short)Orderitem.Status.Job_closed)
+                if (itm.Statuss != (short)OrderItemStatus.Finished)
                 {
                     throw new Common.Exceptions.Excepcion("El item " + itm.Idorderitem + " no está finalizado.");
                 }
@@ -433,17 +434,17 @@ namespace Privotor.BL.Services
                 }
 
                 // Recorremos los descargos
-                Creditdischarge.DischargeType type;
+                short type;
                 int ppsId;
                 OrderDAO oDAO;
                 Order oRDO, oWHR;
                 foreach (Creditdischarge d in discharges)
                 {
                     string desc = d.Description, contribName = string.Empty;
-                    type = (Creditdischarge.DischargeType)d.Type;
+                    type = d.Type;
                     switch (type)
                     {
-                        case Creditdischarge.DischargeType.CONFORM_PPS:
+                        case DischargeType.Order:
                             // For CONFORM_PPS the Tag holds the order id. int.Parse throws on a
                             // non-numeric tag, and that aborts the whole statement. Other
                             // discharge types leave the contributor name empty.
@@ -456,7 +457,7 @@ namespace Privotor.BL.Services
 
                             contribName = GetContribName(oRDO.Client_idclient);
                             break;
-                        case Creditdischarge.DischargeType.REFOUND_MONEY:
+                        case DischargeType.RefoundMoney:
 
                             break;
                     }

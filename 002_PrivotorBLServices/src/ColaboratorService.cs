@@ -9,6 +9,7 @@ using Privotor.BL.Modules;
 using Privotor.Services.Results;
 using PhantomDb.Helpers;
 using Common.Helpers;
+using Privotor.Entities.Enums;
 
 namespace Privotor.BL.Services
 {
@@ -131,7 +132,7 @@ namespace Privotor.BL.Services
             ContadorDAO daoContador = new ContadorDAO();
             OrderDAO daoOrder = new OrderDAO();
             OrderItemDAO daoOrderItem = new OrderItemDAO();
-            List<Order> orders = daoOrder.List(Order.T.Idorder + " IN (SELECT " + Orderitem.T.Order_idorder + " FROM " + Orderitem.T._Name + " AS i WHERE i." + Orderitem.T.Statuss + " NOT IN (" + (short)JobStatus.Pending + ") AND i." + Orderitem.T.Worker + "='" + EscapeSql(userId) + "')", Order.T.Idorder);
+            List<Order> orders = daoOrder.List(Order.T.Idorder + " IN (SELECT " + Orderitem.T.Order_idorder + " FROM " + Orderitem.T._Name + " AS i WHERE i." + Orderitem.T.Statuss + " NOT IN (" + (short)OrderItemStatus.Unassigned + ") AND i." + Orderitem.T.Worker + "='" + EscapeSql(userId) + "')", Order.T.Idorder);
             List<string> ftp1 = new List<string>();
             // Per-call caches let orders sharing a client or accountant reuse one lookup.
             Dictionary<int, Order> orderCache = new Dictionary<int, Order>();
@@ -410,7 +411,7 @@ namespace Privotor.BL.Services
             // one transfer is linked to the order.
             return dao.Exists(
                 Order.T.Idorder + "=" + orderId.ToString() + " AND " +
-                Order.T.Statuss + " IN (" + (short)OrderStatus.Payed + "," + (short)OrderStatus.ToPay + ") AND " +
+                Order.T.Statuss + " IN (" + (short)OrderStatus.Payed + "," + (short)OrderStatus.Archived + ") AND " +
                 Order.T.Idorder + " IN (SELECT " + Orderitem.T.Order_idorder + " FROM " + Orderitem.T._Name + " WHERE " + Orderitem.T.Worker + "='" + EscapeSql(userId) + "') AND EXISTS (" +
                     "SELECT " + Transferto_has_order.T.Order_idorder + " FROM " + Transferto_has_order.T._Name + " WHERE " + Transferto_has_order.T.Order_idorder + "=" + orderId + ")"
                 );

@@ -10,6 +10,7 @@ using Privotor.Data.DAO;
 using Privotor.Services.Results;
 using Common.Validators;
 using Privotor.Data;
+using Privotor.Entities.Enums;
 
 namespace Privotor.BL.Services
 {
@@ -60,7 +61,7 @@ namespace Privotor.BL.Services
         public List<User> ListSupervisors()
         {
             UserDAO dao = new UserDAO();
-            string middle = User.T.Type + "=" + (short)User.Type.Supervisor;
+            string middle = User.T.Type + "=" + (short)UserType.Supervisor;
 
             return dao.List(middle);
         }
@@ -228,7 +229,7 @@ namespace Privotor.BL.Services
                     Message = "Le han asignado el PPS " + pps.Idorder + " con fecha de fin " + pps.Estimateddate.ToShortDateString(),
                     Notifdate = DateTime.Now,
                     Other = pps.Idorder.ToString(),
-                    Type = (short)Notification.Types.PPSStartAssign
+                    Type = (short)NotificationType.OrderAssignedToSupervisor
                 });
             }
             catch { }
@@ -240,7 +241,7 @@ namespace Privotor.BL.Services
 
             // The status change and the rejection record are both saved before notifying, so
             // delivery failures leave the rejection in place.
-            pps.Statuss = (short)Order.Status.RejectedBySupervisor;
+            pps.Statuss = (short)OrderStatus.Rejected;
 
             dao.Update(pps, Order.T.Statuss);
 
@@ -269,7 +270,7 @@ namespace Privotor.BL.Services
                     Message = string.Format("El PPS {0} ha sido rechazado por el supervisor {1}.",
                         pps.Idorder, supervisor.Iduser),
                     Other = pps.Idorder.ToString(),
-                    Type = (short)Notification.Types.PPSReject
+                    Type = (short)NotificationType.RejectPPS
                 };
 
                 notifSv.NotifyToAdmins(notif);
@@ -328,7 +329,7 @@ namespace Privotor.BL.Services
             });
 
             // Validated items are left unchanged: no worker, date or status is written.
-            if (item.Statuss == (short)Orderitem.Status.Validated)
+            if (item.Statuss == (short)OrderItemStatus.Validated)
                 return;
 
             item.Idorderitem = orderItemID;
@@ -337,14 +338,14 @@ namespace Privotor.BL.Services
             item.Statuss = item.Statuss;
 
             // resetear la cache para que ahora aparezca el colaborador en los cambios
-            CacheModule.Short.Remove("jobs.list.fromorder=" + item.Order_idorder);
+            CacheModule.Min.Remove("jobs.list.fromorder=" + item.Order_idorder);
 
             // Invalidated items go back to Assigned with a new assigned date. That date is written
             // in its own update, and the status is written in the final update. Other statuses are
             // kept as they are.
-            if (item.Statuss == (short)Orderitem.Status.Invalidated)
+            if (item.Statuss == (short)OrderItemStatus.Invalidated)
             {
-                item.Statuss = (short)Orderitem.Status.Assigned;
+                item.Statuss = (short)OrderItemStatus.Unstarted;
                 item.Assigneddate = DateTime.Now;
                 dao.Update(item, Orderitem.T.Assigneddate);
             }
@@ -356,7 +357,7 @@ namespace Privotor.BL.Services
         {
             UserDAO dao = new UserDAO();
 
-            return dao.List(User.T.Type + "=" + (short)User.Type.Client);
+            return dao.List(User.T.Type + "=" + (short)UserType.Client);
         }
 
         public List<User> ListEnabledClients()
@@ -364,7 +365,7 @@ namespace Privotor.BL.Services
             UserDAO dao = new UserDAO();
 
             // Unlike ListClients, this excludes users matched as deleted.
-            return dao.List(QueryHelper.UserNotDeleted + " AND " + User.T.Type + "=" + (short)User.Type.Client);
+            return dao.List(QueryHelper.UserNotDeleted + " AND " + User.T.Type + "=" + (short)UserType.Client);
         }
 
         public List<Order> FilterOnlyAssignedOrders(string userId, List<Order> orders)
@@ -375,11 +376,20 @@ namespace Privotor.BL.Services
                     select o).ToList();
         }
 
+        /// <summary>
+        /// True when the order is assigned to that supervisor.
+        /// </summary>
+        public bool IsPPSAssigned(string userId, int orderId)
+        {
+            OrderDAO dao = new OrderDAO();
+            return dao.Exists(Order.T.Idorder + "=" + orderId + " AND " + Order.T.Supervisor + "='" + (userId ?? "").Replace("'", "''") + "'");
+        }
+
         public void SendPPSToClient(Order order)
         {
             OrderDAO odao = new OrderDAO();
 
-            order.Statuss = (short)Order.Status.Accepted;
+            order.Statuss = (short)OrderStatus.Accepted;
             order.Accepteddate = DateTime.Now;
 
             odao.Update(order, Order.T.Statuss, Order.T.Accepteddate);
@@ -400,10 +410,10 @@ namespace Privotor.BL.Services
                 ndao.Insert(new Notification()
                 {
                     Notifdate = DateTime.Now,
-                    Viewed = (short)Notification.Status.NotViewed,
+                    Viewed = 0,
                     Other = string.Empty,
                     User_iduser = client.Contador,
-                    Type = (short)Notification.Types.PPSSentByMan,
+                    Type = (short)NotificationType.OrderSentToClient,
                     Message = "El supervisor " + udao.GetUserFullname(order.Supervisor)
                     + " le ha enviado su PPS ID "
                     + order.Idorder + " finalizada."
@@ -532,7 +542,7 @@ namespace Privotor.BL.Services
                 Order_idorder = orderId,
                 Reprocessdate = DateTime.Now,
                 Respuesta = string.Empty,
-                Statuss = (short)Reprocess.Status.Unread
+                Statuss = (short)ReprocessState.Created
             };
 
             // Inserted first because the link rows below need the generated Idreprocess.
@@ -570,7 +580,7 @@ namespace Privotor.BL.Services
                 // A single UPDATE with an IN list sets every listed item back to Assigned in one
                 // round trip.
                 sb.AppendFormat("UPDATE {0} ", Orderitem.T._Name);
-                sb.AppendFormat("SET {0}={1} ", Orderitem.T.Statuss, (short)Orderitem.Status.Assigned);
+                sb.AppendFormat("SET {0}={1} ", Orderitem.T.Statuss, (short)OrderItemStatus.Unstarted);
                 sb.AppendFormat("WHERE {0} IN ({1})", Orderitem.T.Idorderitem,
                     string.Join(",", ids.ToArray()));
 
@@ -591,9 +601,9 @@ namespace Privotor.BL.Services
                                 Message = "Se ha pedido reproceso en tareas del PPS " + orderId,
                                 Notifdate = DateTime.Now,
                                 Other = reprocess.Idreprocess.ToString(),
-                                Type = (short)Notification.Types.PPSReprocess,
+                                Type = (short)NotificationType.Reprocess,
                                 User_iduser = u,
-                                Viewed = (short)Notification.Status.NotViewed
+                                Viewed = 0
                             });
                         }
                     }

@@ -6,7 +6,6 @@ using System.Data;
 using Privotor.Data.DAO;
 using Privotor.Data;
 using EasyPhantom.DAO;
-using PhantomDb;
 using Privotor.Entities;
 using Privotor.Services;
 using Privotor.Entities.Enums;
@@ -18,9 +17,7 @@ using System.Threading;
 using PhantomDb.Helpers;
 using Privotor.BL.Modules;
 using System.IO;
-using Common.Logs;
 using Common.Helpers;
-using AsyncMail.Entities;
 using System.Net.Mail;
 
 namespace Privotor.BL.Services
@@ -73,7 +70,7 @@ namespace Privotor.BL.Services
                 filtros.Add("(" + string.Join(" OR ", ff.ToArray()) + ")");
             }
 
-            if (logged.Type == (short)UserType.Worker)
+            if (logged.Type == (short)UserType.Colaborator)
             {
                 filtros.Add(string.Format("(" + Order.T.Idorder + " IN (SELECT oi." + Orderitem.T.Order_idorder + " FROM " + Orderitem.T._Name + " AS oi WHERE oi." + Orderitem.T.Worker + "='{0}'))", Escape(logged.Iduser)));
             }
@@ -168,7 +165,7 @@ namespace Privotor.BL.Services
 
             ordenes = ordenes.Where(r => (onlyUnassignedPPSs == false || string.IsNullOrEmpty(r.Supervisor)) &&
                 (showAcceptedOrders || r.Statuss < (short)OrderStatus.Accepted) &&
-                (showRejectedOrders || r.Statuss < (short)OrderStatus.Canceled))
+                (showRejectedOrders || r.Statuss < (short)OrderStatus.Rejected))
                      .Cast<Order>().ToList();
 
             return ordenes;
@@ -180,7 +177,7 @@ namespace Privotor.BL.Services
             Message msg = new Message()
             {
                 Send_date = DateTime.Now,
-                State = (short)MessageState.Unread,
+                State = (short)MessageState.None,
                 Text = text,
                 Sender = from.Iduser,
                 Receiver = to.Iduser
@@ -232,7 +229,7 @@ namespace Privotor.BL.Services
             MessageDAO dao = new MessageDAO();
             List<Message> messages = dao.List(
                 "(" + Message.T.Sender + "='" + Escape(user.Iduser) + "' OR " + Message.T.Receiver + "='" + Escape(user.Iduser) + "')" +
-                " AND " + Message.T.State + ">=" + ((short)MessageState.Forum));
+                " AND " + Message.T.State + ">=" + ((short)MessageState.ForumMessage));
 
             short deleteBitR = 2;
             short deleteBitS = 4;
@@ -292,7 +289,7 @@ namespace Privotor.BL.Services
                 sb.Append("(" + Message.T.Send_date + ">='" + DateTime.Today.ToString("yyyy-MM-dd") + "')");
                 sb.Append(" OR ");
                 sb.Append("(");
-                sb.Append(Message.T.State + "=" + ((short)MessageState.Unread));
+                sb.Append(Message.T.State + "=" + ((short)MessageState.None));
                 sb.Append(")");
 
                 sb.Append(")");
@@ -309,7 +306,7 @@ namespace Privotor.BL.Services
             sb.Append("(" + Message.T.Sender + "='" + Escape(to.Iduser) + "' AND " + Message.T.Receiver + "='" + Escape(from.Iduser) + "')");
             sb.Append(" AND ");
             sb.Append("(");
-            sb.Append(Message.T.State + "=" + ((short)MessageState.Unread));
+            sb.Append(Message.T.State + "=" + ((short)MessageState.None));
             sb.Append(")");
 
             return sb.ToString();
@@ -352,7 +349,7 @@ namespace Privotor.BL.Services
         #region METODO: UserCanViewContribuyente
         public bool UserCanViewContribuyente(User loggedUser)
         {
-            return !(loggedUser.Type == (short)UserType.Worker);
+            return !(loggedUser.Type == (short)UserType.Colaborator);
         }
         #endregion
 
@@ -371,12 +368,10 @@ namespace Privotor.BL.Services
                 case UserType.Admin:
                         sb.AppendFormat(" AND ( ({0}))", QueryHelper.UserAdmin);
                     break;
-                case UserType.Worker:
+                case UserType.Colaborator:
                         sb.AppendFormat(" AND ( ({0}) OR ({1}) )", QueryHelper.UserSupervisor, QueryHelper.UserAdmin);
                     break;
                 case UserType.Supervisor:
-                    break;
-                case UserType.Accountant:
                     break;
                 case UserType.Client:
                     break;
@@ -481,7 +476,8 @@ namespace Privotor.BL.Services
             try
             {
                 //prueba la contraseña actual
-                dao.Login(userId, current);
+                if (dao.Login(userId, current) == null)
+                    throw new Excepcion("Contraseña incorrecta");
 
                 //si no arrojo error cambiar el password
                 dao.ExecuteQuery(string.Format("UPDATE `{0}` SET `{1}`=PASSWORD('{2}') WHERE {3}='{4}'", User.T._Name, User.T.Password, Escape(newPass), User.T.Iduser, Escape(userId)));

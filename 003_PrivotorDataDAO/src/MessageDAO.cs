@@ -1,5 +1,6 @@
 using System.Text;
 using PhantomDb.Entidades;
+using Privotor.Entities.Enums;
 
 namespace Privotor.Data.DAO
 {
@@ -9,7 +10,7 @@ namespace Privotor.Data.DAO
         {
             StringBuilder sb = new StringBuilder();
             sb.AppendFormat(@"UPDATE {0} SET {1}={2} WHERE {3}", Entities.Message.T._Name,
-                Entities.Message.T.State, (short)DB.MessageState.Read, where);
+                Entities.Message.T.State, (short)MessageState.ReceptorView, where);
             ExecuteQuery( sb.ToString() );
         }
     }

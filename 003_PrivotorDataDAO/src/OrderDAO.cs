@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using PhantomDb.Entidades;
+using Privotor.Entities.Enums;
 using System.IO;
-using Phantom.Web.Helpers;
 
 namespace Privotor.Data.DAO
 {
@@ -44,7 +44,7 @@ namespace Privotor.Data.DAO
 
         public List<Privotor.Entities.Order> ListOpennedFromColaborator( string workerId )
         {
-            List<Entities.Order> orders = List(Privotor.Entities.Order.T.Statuss + @"=" + ((int)EstadosOrden.Abierto).ToString() + @" AND " + 
+            List<Entities.Order> orders = List(Privotor.Entities.Order.T.Statuss + @"=" + ((int)OrderStatus.Openned).ToString() + @" AND " + 
                 Privotor.Entities.Order.T.Idorder + @" IN (SELECT " + Privotor.Entities.Orderitem.T.Order_idorder + @" FROM " +
                 Privotor.Entities.Orderitem.T._Name + @" WHERE " + Privotor.Entities.Orderitem.T.Worker + @"='" + QueryHelper.EscapeString(workerId) + @"')");
             return orders;
@@ -52,7 +52,7 @@ namespace Privotor.Data.DAO
 
         public List<Privotor.Entities.Order> ListOpenned()
         {
-            List<Entities.Order> orders = List(Privotor.Entities.Order.T.Statuss + @"=" + ((int)EstadosOrden.Abierto).ToString() + @" AND " +
+            List<Entities.Order> orders = List(Privotor.Entities.Order.T.Statuss + @"=" + ((int)OrderStatus.Openned).ToString() + @" AND " +
                 Privotor.Entities.Order.T.Idorder + @" IN (SELECT " + Privotor.Entities.Orderitem.T.Order_idorder + @" FROM " +
                 Privotor.Entities.Orderitem.T._Name + @")");
             return orders;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using PhantomDb.Entidades;
 using System.IO;
-using Phantom.Web.Helpers;
 
 namespace Privotor.Data.DAO
 {

@@ -40,6 +40,7 @@ namespace Privotor.Entities
 			set { enabled = value; }
 		}
 
+		[Atributo(Nombre = "contribid", ValorNulo = 0)]
 		public int Contribid
 		{
 			get { return contribid; }

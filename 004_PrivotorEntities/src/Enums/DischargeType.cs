@@ -22,5 +22,10 @@ namespace Privotor.Entities.Enums
 		/// Cuando un cliente quiere usar un módulo de ERP y se le descargan los créditos.
 		/// </summary>
 		public const Int16 Erp = 2;
+
+		/// <summary>
+		/// Devolución de dinero al cliente.
+		/// </summary>
+		public const Int16 RefoundMoney = 3;
 	}
 }

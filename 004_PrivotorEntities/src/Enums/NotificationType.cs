@@ -15,6 +15,9 @@ namespace Privotor.Entities.Enums
         OrderAssignedToSupervisor = 7,
         Feedback = 8,
         NewUser = 9,
-        RejectPPS = 10
+        RejectPPS = 10,
+        OrderSentToClient = 11,
+        OrderCreated = 12,
+        PayRejected = 13
     }
 }

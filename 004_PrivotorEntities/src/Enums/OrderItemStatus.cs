@@ -8,6 +8,8 @@ namespace Privotor.Entities.Enums
         /// </summary>
         Unstarted,
         Working,
-        Finished = 5
+        Finished = 5,
+        Validated = 6,
+        Invalidated = 7
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using PhantomDb.Entidades;
+using Privotor.Entities.Enums;
 
 namespace Privotor.Data
 {
@@ -8,29 +9,29 @@ namespace Privotor.Data
         public static string UserNotDeleted
         {
             get { return Privotor.Entities.User.T.Status + @" NOT IN (" + 
-                ((int)EstadosUsuario.Eliminado).ToString() + @"," + ((int)EstadosUsuario.Precargado).ToString() + @")"; }
+                ((int)UserState.Deactivated).ToString() + @"," + ((int)UserState.NotConfirmed).ToString() + @")"; }
         }
 
         public static string UserColaborator
         {
-            get { return Privotor.Entities.User.T.Type + "=" + ((int)TipoUsuario.Productor).ToString(); }
+            get { return Privotor.Entities.User.T.Type + "=" + ((int)UserType.Colaborator).ToString(); }
         }
 
         public static string UserAdmin
         {
-            get { return "(" + Privotor.Entities.User.T.Type + "=" + ((int)TipoUsuario.Administrador).ToString() + @" OR " + Privotor.Entities.User.T.Iduser + " IN ( SELECT " + Privotor.Entities.Admin.T.User_iduser + " FROM " + Privotor.Entities.Admin.T._Name + "))"; }
+            get { return "(" + Privotor.Entities.User.T.Type + "=" + ((int)UserType.Admin).ToString() + @" OR " + Privotor.Entities.User.T.Iduser + " IN ( SELECT " + Privotor.Entities.Admin.T.User_iduser + " FROM " + Privotor.Entities.Admin.T._Name + "))"; }
         }
 
         public static string UserSupervisor
         {
-            get { return Privotor.Entities.User.T.Type + "=" + ((int)TipoUsuario.Supervisor).ToString(); }
+            get { return Privotor.Entities.User.T.Type + "=" + ((int)UserType.Supervisor).ToString(); }
         }
 
         public static string UserChildNotDeleted
         {
             get { return Privotor.Entities.Contador.T.User_iduser + " IN (SELECT " + Privotor.Entities.User.T.Iduser +
                 " FROM " + Privotor.Entities.User.T._Name + " WHERE " + Privotor.Entities.User.T.Status  + " NOT IN (" +
-                ((int)EstadosUsuario.Eliminado).ToString() + @"," + ((int)EstadosUsuario.Precargado).ToString() + @"))"; }
+                ((int)UserState.Deactivated).ToString() + @"," + ((int)UserState.NotConfirmed).ToString() + @"))"; }
         }
 
         public static string UserConnected( string userId, int interval, int multiplier )
