@@ -11,7 +11,7 @@ namespace Privotor.BL.Services
 {
     /// <summary>
     /// Local-disk implementation of the cloud service. Paths arrive with forward slashes and become
-    /// backslashes before any file-system call. Connect, TestServer and IsConnected always report
+    /// the platform's separator before any file-system call. Connect, TestServer and IsConnected always report
     /// success because there is no connection.
     /// </summary>
     public class FolderCloudService : ICloudService
@@ -28,12 +28,12 @@ namespace Privotor.BL.Services
 
         private string ParsePath(string path)
         {
-            return path.Replace('/', '\\');
+            return path.Replace('/', Path.DirectorySeparatorChar);
         }
 
         private string UnparsePath(string path)
         {
-            return path.Replace('\\', '/');
+            return path.Replace(Path.DirectorySeparatorChar, '/');
         }
 
         public void Inicialize(string server, string root, params object[] options)

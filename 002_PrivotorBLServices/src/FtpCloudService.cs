@@ -191,7 +191,7 @@ namespace Privotor.BL.Services
         }
 
         /// <summary>
-        /// Probes with PWD on the folder URL. Any WebException, including a connection failure, is
+        /// Probes with a listing (NLST) of the folder URL, which fails on a missing folder. Any WebException, including a connection failure, is
         /// reported as a missing folder.
         /// </summary>
         public bool ExistsFolder(string path)
@@ -202,7 +202,7 @@ namespace Privotor.BL.Services
             {
                 try
                 {
-                    CreateRequest(path, "PWD");
+                    CreateRequest(path, "NLST");
                     FtpWebResponse response = (FtpWebResponse)request.GetResponse();
                     Stream stream = response.GetResponseStream();
                     stream.Close();
