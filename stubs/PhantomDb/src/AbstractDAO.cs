@@ -224,10 +224,20 @@ namespace EasyPhantom.DAO
 			return Get(row, new string[0]);
 		}
 
+		/// <summary>
+		/// The row found by row's key, with the given columns (all when none); its key is the one
+		/// asked for, even when the key columns are not among those read.
+		/// </summary>
 		public T Get(T row, params string[] columns)
 		{
 			List<object> values = new List<object>();
-			return Select(ColumnList(columns), KeyWhere(row, values), values).FirstOrDefault();
+			T found = Select(ColumnList(columns), KeyWhere(row, values), values).FirstOrDefault();
+			if (found != null)
+			{
+				foreach (Column k in Keys)
+					k.Property.SetValue(found, k.Property.GetValue(row, null), null);
+			}
+			return found;
 		}
 
 		public T Get(T row, params GetValue[] values)

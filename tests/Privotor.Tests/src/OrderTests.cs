@@ -10,8 +10,10 @@ using Xunit;
 
 namespace Privotor.Tests
 {
-    // J5 orders, J6 supervision, J7 reprocess, J9 ratings.
-    public class OrderTests : DbTest
+    /// <summary>
+    /// Users, a contributor and two jobs, and a helper that creates an order with two items.
+    /// </summary>
+    public abstract class OrderTestBase : DbTest
     {
         protected readonly AdminService admin = new AdminService();
         protected readonly ClientService client = new ClientService();
@@ -21,7 +23,7 @@ namespace Privotor.Tests
         protected readonly UserService users;
         protected readonly int contrib, job1, job2;
 
-        public OrderTests()
+        protected OrderTestBase()
         {
             users = new UserService(notif);
             NewUser("adm", UserType.Admin);
@@ -54,7 +56,11 @@ namespace Privotor.Tests
         {
             return client.ListPPSItems(order);
         }
+    }
 
+    // J5 orders, J6 supervision, J7 reprocess, J9 ratings.
+    public class OrderTests : OrderTestBase
+    {
         [Fact]
         public void CreateEditAndFindOrders()
         {
