@@ -7,7 +7,7 @@ namespace Privotor.Data.DAO
     {
         public DateTime GetMoneyDate( string moneyId )
         {
-            Privotor.Entities.Money money = Get( Entities.Money.T.Idmoney + "='" + QueryHelper.EscapeString(moneyId) + "'", Entities.Money.T.Updated);
+            Privotor.Entities.Money money = Get( Entities.Money.T.Idmoney + "='" + QueryHelper.EscapeString(moneyId) + "' ORDER BY " + Entities.Money.T.Updated + " DESC", Entities.Money.T.Updated);
             return money.Updated;
         }
     }
