@@ -12,7 +12,7 @@ namespace Privotor.Tests
 {
     /// <summary>
     /// Base of the tests that use the database: each test starts from empty tables and caches, in
-    /// a working folder with the host's Logs folder, and with HOME in a temporary folder.
+    /// a working folder with the host's Logs folder; test.runsettings puts HOME in a temporary folder.
     /// </summary>
     public abstract class DbTest
     {
@@ -22,7 +22,6 @@ namespace Privotor.Tests
         static DbTest()
         {
             Directory.CreateDirectory(Temp);
-            Environment.SetEnvironmentVariable("HOME", Temp);
             Directory.CreateDirectory("Logs");
         }
 
