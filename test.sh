@@ -4,7 +4,7 @@
 set -uo pipefail
 cd "$(dirname "$0")"
 ./db.sh || exit 1
-export ALSA_CONFIG_PATH="$PWD/tests/alsa-null.conf"
+export ALSA_CONFIG_PATH="$PWD/alsa-null.conf"
 rm -rf /tmp/privotor-tests-* && mkdir -p /tmp/privotor-tests-home
 log=$(mktemp)
 dotnet test Privotor.slnx 2>&1 | tee "$log"
