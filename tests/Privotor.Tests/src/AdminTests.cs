@@ -119,6 +119,9 @@ namespace Privotor.Tests
             Assert.Equal("cli@example.com", clients.GetAccountantMail(beta));
             Assert.Equal("Ncli Lcli", clients.GetAccountantFromContrib(beta).Name);
             Assert.True(clients.IsContrib(beta, "cli"));
+            Assert.Equal("Ncli Lcli", clients.GetUserFromContrib(beta).Name + " " + clients.GetUserFromContrib(beta).Lname);
+            Assert.Equal("Carla", clients.ListPPSAccountants(Login("cli")).Single().Folder);
+            Assert.Equal(2, clients.ListReportContribs().Count);
             Assert.False(clients.IsContrib(beta, "otro"));
 
             new FolderService().CreatePeriodFolder(cloud, beta, new DateTime(2026, 3, 1));

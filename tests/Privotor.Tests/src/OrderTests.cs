@@ -125,6 +125,11 @@ namespace Privotor.Tests
             Assert.False(supervisor.IsPPSAssigned("adm", order.Idorder));
             Assert.Single(supervisor.FilterOnlyAssignedOrders("sup", users.GetPPSsToSelect(users.GetUser("adm"))));
             Assert.Equal("PPSs asignadas: 1", supervisor.GetSupervisorInfo(sup));
+            Assert.Equal("Nsup Lsup", supervisor.GetSupervisorName("sup"));
+            Assert.Equal(new[] { "sup" }, supervisor.ListSupervisors().Select(u => u.Iduser));
+            Assert.Equal(new[] { "colab", "colab2" }, supervisor.ListCollaborators().Select(u => u.Iduser));
+            Assert.Equal(new[] { "cli" }, supervisor.ListEnabledClients().Select(u => u.Iduser));
+            Assert.Equal(contrib, supervisor.ListPPSsIdAndClient().Single().Client_idclient);
             Assert.Equal((short)NotificationType.OrderAssignedToSupervisor, new NotificationDAO().Get("user_iduser='sup'").Type);
 
             List<Orderitem> items = supervisor.GetJobsFromOrder(order.Idorder);
