@@ -10,6 +10,7 @@ using System.Reflection;
 using EasyPhantom.Routines;
 using MySqlConnector;
 using PhantomDb.Entidades;
+using PhantomDb.Helpers;
 
 namespace EasyPhantom.DAO
 {
@@ -131,7 +132,7 @@ namespace EasyPhantom.DAO
 			return names == null || names.Length == 0 ? "*" : string.Join(",", names.Select(Quote).ToArray());
 		}
 
-		private static DataSet Run(string sql, List<object> values)
+		private static R Execute<R>(string sql, List<object> values, Func<MySqlCommand, R> run)
 		{
 			using (MySqlConnection cn = new MySqlConnection(ConnectionString))
 			{
@@ -140,29 +141,31 @@ namespace EasyPhantom.DAO
 				{
 					for (int i = 0; values != null && i < values.Count; i++)
 						cmd.Parameters.AddWithValue("@p" + i, values[i]);
-					DataSet ds = new DataSet();
-					using (MySqlDataAdapter adapter = new MySqlDataAdapter(cmd))
-					{
-						adapter.Fill(ds);
-					}
-					return ds;
+					return run(cmd);
 				}
 			}
 		}
 
+		private static DataSet Run(string sql, List<object> values)
+		{
+			return Execute(sql, values, cmd =>
+			{
+				DataSet ds = new DataSet();
+				using (MySqlDataAdapter adapter = new MySqlDataAdapter(cmd))
+				{
+					adapter.Fill(ds);
+				}
+				return ds;
+			});
+		}
+
 		private static long RunInsert(string sql, List<object> values)
 		{
-			using (MySqlConnection cn = new MySqlConnection(ConnectionString))
+			return Execute(sql, values, cmd =>
 			{
-				cn.Open();
-				using (MySqlCommand cmd = new MySqlCommand(sql, cn))
-				{
-					for (int i = 0; i < values.Count; i++)
-						cmd.Parameters.AddWithValue("@p" + i, values[i]);
-					cmd.ExecuteNonQuery();
-					return cmd.LastInsertedId;
-				}
-			}
+				cmd.ExecuteNonQuery();
+				return cmd.LastInsertedId;
+			});
 		}
 
 		private static List<T> Map(DataSet ds)
@@ -329,12 +332,12 @@ namespace EasyPhantom.DAO
 		public bool Exists(T row)
 		{
 			List<object> values = new List<object>();
-			return Convert.ToBoolean(Run("SELECT COUNT(*)>0 FROM " + table + " WHERE " + KeyWhere(row, values), values).Tables[0].Rows[0][0]);
+			return DataSetHelper.GetValueAsBoolean(Run("SELECT COUNT(*)>0 FROM " + table + " WHERE " + KeyWhere(row, values), values));
 		}
 
 		public bool Exists(string where)
 		{
-			return Convert.ToBoolean(Run("SELECT COUNT(*)>0 FROM " + table + " WHERE " + where, null).Tables[0].Rows[0][0]);
+			return DataSetHelper.GetValueAsBoolean(Run("SELECT COUNT(*)>0 FROM " + table + " WHERE " + where, null));
 		}
 
 		public DataSet ExecuteQuery(string sql)
