@@ -11,8 +11,8 @@ namespace Privotor.BL.Services
 {
     /// <summary>
     /// Local-disk implementation of the cloud service. Paths arrive with forward slashes and become
-    /// the platform's separator before any file-system call. Connect, TestServer and IsConnected always report
-    /// success because there is no connection.
+    /// the platform's separator before any file-system call. Connect, TestServer and IsConnected
+    /// always report success because there is no connection.
     /// </summary>
     public class FolderCloudService : ICloudService
     {

@@ -191,8 +191,8 @@ namespace Privotor.BL.Services
         }
 
         /// <summary>
-        /// Probes with a listing (NLST) of the folder URL, which fails on a missing folder. Any WebException, including a connection failure, is
-        /// reported as a missing folder.
+        /// Probes with a listing (NLST) of the folder URL, which fails on a missing folder. Any
+        /// WebException, including a connection failure, is reported as a missing folder.
         /// </summary>
         public bool ExistsFolder(string path)
         {
