@@ -513,7 +513,7 @@ namespace Privotor.BL.Services
             do
             {
                 finalFolder = folder.Replace("##", (i++).ToString("00"));
-            } while (cliDao.ExistsFolder(client.Iduser, finalFolder));
+            } while (folder.Contains("##") && cliDao.ExistsFolder(client.Iduser, finalFolder));
             c.Folder = finalFolder;
             var cDao = new ContadorDAO();
             var cont = cDao.Get(new Contador { User_iduser = client.Iduser }, Contador.T.Folder);
@@ -819,13 +819,13 @@ namespace Privotor.BL.Services
         public void DeleteTemplate(string tname, int? contribId)
         {
             var tDao = new TemplateDAO();
-            tDao.Delete(Ordertemplate.T.Templatename + " LIKE '" + EscapeSql(tname) + "'");
+            tDao.Delete(Ordertemplate.T.Templatename + " LIKE '" + EscapeSql(tname) + "' AND " + Ordertemplate.T.Contribid + (contribId.HasValue ? "=" + contribId : " IS NULL"));
         }
 
         public bool TemplateExists(string tname, int? contribId)
         {
             var tDao = new TemplateDAO();
-            return tDao.Exists(Ordertemplate.T.Templatename + " LIKE '" + EscapeSql(tname) + "'");
+            return tDao.Exists(Ordertemplate.T.Templatename + " LIKE '" + EscapeSql(tname) + "' AND " + Ordertemplate.T.Contribid + (contribId.HasValue ? "=" + contribId : " IS NULL"));
         }
 
         public List<User> ListUsersMail()

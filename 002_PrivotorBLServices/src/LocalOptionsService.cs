@@ -116,6 +116,7 @@ namespace Privotor.BL.Services
         public void Set(string name, object value)
         {
             settings.Keys[name] = value;
+            Serializer.Serialize(settings.UserFile, settings);
         }
 
         /// <summary>

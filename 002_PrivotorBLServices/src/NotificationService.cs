@@ -240,6 +240,7 @@ namespace Privotor.BL.Services
             {
                 Type = (short)type,
                 Message = message,
+                Notifdate = DateTime.Now,
                 Other = "",
                 Viewed = 0,
                 User_iduser = userId

@@ -70,6 +70,7 @@ namespace Privotor.BL.Services
         {
             // Requires Init. Each call reuses the one stream loaded for that action.
             Stream stream = streams[files[action]];
+            stream.Position = 0;
             player.Stream = stream;
             player.Play();
         }

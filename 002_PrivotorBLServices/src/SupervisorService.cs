@@ -42,7 +42,8 @@ namespace Privotor.BL.Services
                 List<User> userList = dao.List(middle);
                 foreach (User user in userList)
                 {
-                    users.Add(user);
+                    if (user.Search(search))
+                        users.Add(user);
                 }
 
             }
@@ -270,6 +271,7 @@ namespace Privotor.BL.Services
                     Message = string.Format("El PPS {0} ha sido rechazado por el supervisor {1}.",
                         pps.Idorder, supervisor.Iduser),
                     Other = pps.Idorder.ToString(),
+                    Notifdate = DateTime.Now,
                     Type = (short)NotificationType.RejectPPS
                 };
 
@@ -382,7 +384,8 @@ namespace Privotor.BL.Services
         public bool IsPPSAssigned(string userId, int orderId)
         {
             OrderDAO dao = new OrderDAO();
-            return dao.Exists(Order.T.Idorder + "=" + orderId + " AND " + Order.T.Supervisor + "='" + (userId ?? "").Replace("'", "''") + "'");
+            Order order = dao.Get(new Order { Idorder = orderId }, Order.T.Supervisor);
+            return order != null && order.Supervisor == userId;
         }
 
         public void SendPPSToClient(Order order)
@@ -498,6 +501,7 @@ namespace Privotor.BL.Services
                 Worker_user_iduser = workerId
             };
 
+            val.Validate();
             dao.Save(c);
         }
 

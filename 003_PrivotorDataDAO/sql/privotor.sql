@@ -211,7 +211,7 @@ CREATE TABLE orderattach_has_worker (
 
 CREATE TABLE creditCharge (
   idcreditCharge INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
-  chargeDate DATETIME,
+  chargeDate DATE,
   amount FLOAT NOT NULL DEFAULT 0,
   image VARCHAR(255),
   client_iduser VARCHAR(255),
@@ -231,7 +231,7 @@ CREATE TABLE creditDischarge (
 CREATE TABLE transferTo (
   idtransfer INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
   amount FLOAT NOT NULL DEFAULT 0,
-  transferDate DATETIME,
+  transferDate DATE,
   description VARCHAR(255),
   transferFile VARCHAR(255),
   idworker VARCHAR(255)
@@ -342,6 +342,11 @@ CREATE TRIGGER creditDischarge_ai AFTER INSERT ON creditDischarge FOR EACH ROW
 
 CREATE TRIGGER creditDischarge_ad AFTER DELETE ON creditDischarge FOR EACH ROW
   UPDATE contador SET money = money + OLD.amount WHERE user_iduser = OLD.client_iduser;
+
+-- Asignar un colaborador a un ítem (otro worker que el anterior) fija su fecha de asignación.
+CREATE TRIGGER orderItem_bu BEFORE UPDATE ON orderItem FOR EACH ROW
+  SET NEW.assignedDate = IF(NEW.worker IS NOT NULL AND NEW.worker <> '' AND NOT (NEW.worker <=> OLD.worker),
+      NOW(), NEW.assignedDate);
 
 -- Conformar una orden (estado 3) descarga del crédito del cliente su valor conformado al valor
 -- del módulo externo; la descarga lleva la orden en tag (ReopenArchivedPPS la borra).

@@ -26,7 +26,7 @@ namespace Common.Helpers
 	}
 
 	/// <summary>
-	/// Turns stored text back into a value: numbers in the invariant culture, bools, enums, strings.
+	/// Turns stored text back into a value: numbers in the current culture, as OptionsService writes them, bools, enums, strings.
 	/// </summary>
 	public static class SConverter
 	{
@@ -37,7 +37,7 @@ namespace Common.Helpers
 				return (T)Enum.Parse(type, value, true);
 			if (type == typeof(bool) && (value == "0" || value == "1"))
 				return (T)(object)(value == "1");
-			return (T)System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+			return (T)System.Convert.ChangeType(value, type, CultureInfo.CurrentCulture);
 		}
 	}
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Common.Exceptions;
@@ -56,8 +57,11 @@ namespace Privotor.Tests
             Assert.Equal(30, options.Get<int>("intervalo"));
             options.Set("factor", 1.5f);
             Assert.Equal(1.5f, options.Get<float>("factor"));
-            options.Set("factor", 2.5f);
-            Assert.Equal(2.5f, options.Get<float>("factor"));
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("es-AR");
+            options.Set("factor", 2.75f);
+            Assert.Equal(2.75f, options.Get<float>("factor"));
+            CultureInfo.CurrentCulture = culture;
             options.Set("activo", true);
             Assert.True(options.Get<bool>("activo"));
             Assert.Equal(5, options.List().Count);
@@ -80,7 +84,7 @@ namespace Privotor.Tests
             local.Disconnect();
             Assert.Throws<NullReferenceException>(() => local.Get<int>("tamaño"));
             local.Connect("local-ana");
-            Assert.NotNull(local.List().ToList());
+            Assert.Equal(3, local.Get<int>("tamaño"));
         }
 
         [Fact]

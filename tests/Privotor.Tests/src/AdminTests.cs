@@ -134,6 +134,8 @@ namespace Privotor.Tests
             // Carla, both contributors, and the period folder with its two subfolders.
             Assert.Equal(6, results.Last().Fixes);
             Assert.True(Directory.Exists(Path.Combine(root, "Empresa 02", "2026-04", "Salida")));
+            admin.CreateContrib(client, "Gamma", "Comun", cloud);
+            Assert.True(System.Threading.Tasks.Task.Run(() => admin.CreateContrib(client, "Delta", "Comun", cloud)).Wait(10000));
         }
 
         [Fact]
@@ -167,9 +169,12 @@ namespace Privotor.Tests
             Assert.Equal(5, edited.Jobs.Single().Quantity);
             Assert.Single(new TemplateItemDAO().List());
             Assert.True(admin.TemplateExists("Mensual", 7));
+            Assert.False(admin.TemplateExists("Mensual", null));
+            admin.CreateTemplate(null, new Ordertemplate { Templatename = "Mensual", Enabled = true }, new List<Job_has_ordertemplate>());
             admin.DeleteTemplate("Mensual", 7);
             Assert.False(admin.TemplateExists("Mensual", 7));
             Assert.Empty(new TemplateItemDAO().List());
+            Assert.Single(admin.ListTemplates());
         }
     }
 }

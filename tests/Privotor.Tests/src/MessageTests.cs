@@ -89,9 +89,11 @@ namespace Privotor.Tests
 
             notif.AddNotification("ana", NotificationType.Other, "Aviso");
             users.SendMessage(bob, ana, "Hola");
+            new UserDAO().ExecuteQuery("UPDATE user SET connected=1, connectionSignal=NOW() - INTERVAL 2 HOUR WHERE iduser='bob'");
             notif.Init("ana", 100);
             WaitFor(() => notifications != null && messages != null);
             Assert.Equal("Aviso", notifications.Single().Message);
+            Assert.Equal(DateTime.Today, notifications.Single().Notifdate.Date);
             Assert.Equal("Hola", messages.Single().Text);
             Assert.Null(chat);
             Assert.Single(notif.GetNewNotifications());

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Common.Exceptions;
 using Privotor.BL.Services;
 using Privotor.Data.DAO;
 using Privotor.Entities;
@@ -128,6 +129,7 @@ namespace Privotor.Tests
             Assert.Equal("Nsup Lsup", supervisor.GetSupervisorName("sup"));
             Assert.Equal(new[] { "sup" }, supervisor.ListSupervisors().Select(u => u.Iduser));
             Assert.Equal(new[] { "colab", "colab2" }, supervisor.ListCollaborators().Select(u => u.Iduser));
+            Assert.Equal(new[] { "colab2" }, supervisor.FindCollaborators("colab2").Select(u => u.Iduser));
             Assert.Equal(new[] { "cli" }, supervisor.ListEnabledClients().Select(u => u.Iduser));
             Assert.Equal(contrib, supervisor.ListPPSsIdAndClient().Single().Client_idclient);
             Assert.Equal((short)NotificationType.OrderAssignedToSupervisor, new NotificationDAO().Get("user_iduser='sup'").Type);
@@ -153,6 +155,7 @@ namespace Privotor.Tests
             Assert.Empty(users.FilterOrders(all, "", false, true, false));
             Assert.Single(users.FilterOrders(all, "", false, true, true));
             Assert.Equal(2, new NotificationDAO().List("type=" + (short)NotificationType.RejectPPS).Count);
+            Assert.All(new NotificationDAO().List("type=" + (short)NotificationType.RejectPPS), n => Assert.Equal(DateTime.Today, n.Notifdate.Date));
 
             supervisor.SendPPSToClient(order);
             Order sent = new OrderDAO().Get(new Order { Idorder = order.Idorder });
@@ -206,10 +209,12 @@ namespace Privotor.Tests
             Assert.Equal(1, progress.Orders);
             Assert.Equal(2, progress.Items);
             Assert.Equal(50f, progress.RealProgress);
+            Assert.True(progress.EstimatedProgress < 50);
             Assert.Equal(0, supervisor.GetWorkerProgress("colab2").Items);
 
             supervisor.QualifyColaborator("sup", "colab", order.Idorder, 4, "Bien");
             supervisor.QualifyColaborator("sup", "colab", order.Idorder, 5, "Muy bien");
+            Assert.Throws<Excepcion>(() => supervisor.QualifyColaborator("sup", "colab", order.Idorder, 3, new string('x', 300)));
             var rating = supervisor.GetCalification("sup", "colab", order.Idorder);
             Assert.Equal(5, rating.Calification);
             Assert.Equal("Muy bien", rating.Note);

@@ -104,7 +104,7 @@ namespace Privotor.Tests
             Assert.Equal(315f, cc[1].Haber);
             Assert.Equal("Acme", cc[1].Contribuyente);
             Assert.Equal("Ncli Lcli", cc[1].Cliente);
-            Assert.Single(admin.ListCreditCharges(DateTime.Today, null));
+            Assert.Single(admin.ListCreditCharges(DateTime.Today, DateTime.Today));
             Assert.Empty(admin.ListCreditCharges(null, DateTime.Today.AddDays(-1)));
             Assert.Single(admin.ListCreditDischarges());
 
@@ -137,18 +137,18 @@ namespace Privotor.Tests
             Assert.Equal(UserHistoryType.ColabPay, new UserHistoryDAO().List().Single().M_type);
 
             List<CCItem> cc = colab.ListCCItems("colab", true);
-            Assert.Equal(new[] { "PPS " + order.Idorder, "Pago PPS(s): " + order.Idorder }, cc.Select(c => c.Description));
-            Assert.Equal(210f, cc[0].Debe);
-            Assert.Equal(210f, cc[1].Haber);
-            Assert.Equal(210f, colab.ListCCItems("colab", false)[0].Haber);
-            Assert.Equal("210.00", colab.ListCCGridItems("colab", true)[0].Debe);
+            Assert.Equal(new[] { "Pago PPS(s): " + order.Idorder, "PPS " + order.Idorder }, cc.Select(c => c.Description));
+            Assert.Equal(210f, cc[1].Debe);
+            Assert.Equal(210f, cc[0].Haber);
+            Assert.Equal(210f, colab.ListCCItems("colab", false)[1].Haber);
+            Assert.Equal("210.00", colab.ListCCGridItems("colab", true)[1].Debe);
 
             Transferto transfer = admin.ListTransfersTo("colab").Single();
             Assert.Equal("pago.pdf", colab.GetTransferUrl(transfer.Idtransfer));
-            Assert.Single(admin.ListTransfers(DateTime.Today, DateTime.Today.AddDays(1)));
+            Assert.Single(admin.ListTransfers(DateTime.Today, DateTime.Today));
             admin.CorrectPay(Login("adm"), "colab", transfer, true, 200, "");
             colab.ResetCCItemsList();
-            Assert.Equal(200f, colab.ListCCItems("colab", true)[1].Haber);
+            Assert.Equal(200f, colab.ListCCItems("colab", true)[0].Haber);
             admin.CorrectPay(Login("adm"), "colab", transfer, false, 200, "");
             Assert.Empty(admin.ListTransfersTo("colab"));
             Assert.True(admin.PPSNotPayed(order));

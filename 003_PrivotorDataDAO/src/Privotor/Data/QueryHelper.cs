@@ -42,7 +42,7 @@ namespace Privotor.Data
         public static string UsersConnected(int interval, int multiplier)
         {
             return Privotor.Entities.User.T.Connected + @"=TRUE AND " +
-                @"TIMESTAMPDIFF(second,'" + DateTime.Now.ToString(@"yyyy-MM-dd HH:mm:ss") + @"'," + Privotor.Entities.User.T.Connectionsignal + @")<" +
+                @"TIMESTAMPDIFF(second," + Privotor.Entities.User.T.Connectionsignal + @",'" + DateTime.Now.ToString(@"yyyy-MM-dd HH:mm:ss") + @"')<" +
                 (interval * multiplier).ToString();
         }
 
