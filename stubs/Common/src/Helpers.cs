@@ -26,7 +26,8 @@ namespace Common.Helpers
 	}
 
 	/// <summary>
-	/// Turns stored text back into a value: numbers in the current culture, as OptionsService writes them, bools, enums, strings.
+	/// Turns stored text back into a value: numbers in the current culture, as OptionsService
+	/// writes them, bools, enums, strings.
 	/// </summary>
 	public static class SConverter
 	{
