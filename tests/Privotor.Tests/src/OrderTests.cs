@@ -154,8 +154,9 @@ namespace Privotor.Tests
             List<Order> all = new OrderDAO().List();
             Assert.Empty(users.FilterOrders(all, "", false, true, false));
             Assert.Single(users.FilterOrders(all, "", false, true, true));
-            Assert.Equal(2, new NotificationDAO().List("type=" + (short)NotificationType.RejectPPS).Count);
-            Assert.All(new NotificationDAO().List("type=" + (short)NotificationType.RejectPPS), n => Assert.Equal(DateTime.Today, n.Notifdate.Date));
+            List<Notification> rejects = new NotificationDAO().List("type=" + (short)NotificationType.RejectPPS);
+            Assert.Equal(2, rejects.Count);
+            Assert.All(rejects, n => Assert.Equal(DateTime.Today, n.Notifdate.Date));
 
             supervisor.SendPPSToClient(order);
             Order sent = new OrderDAO().Get(new Order { Idorder = order.Idorder });
