@@ -101,7 +101,7 @@ namespace Privotor.BL.Services
 
         public int ChargeMoneyToClient(string idCharger, string idClient, float amount, string image)
         {
-            if (amount == 0.0f)
+            if (amount <= 0.0f)
                 throw new Excepcion("Debe especificar un monto superior a cero.", "Crédito a cargar");
             var dao = new CreditChargeDAO();
             var newCharge = new Creditcharge()

@@ -36,6 +36,8 @@ namespace Privotor.BL.Services
             {
                 jobIds.Add(orderitem.Job_idjob.ToString());
             }
+            if (jobIds.Count == 0)
+                return new List<Job>();
             return daoJob.List(Job.T.Idjob + " IN (" + string.Join(",", jobIds.ToArray()) + ")");
         }
 
@@ -193,9 +195,8 @@ namespace Privotor.BL.Services
         [Obsolete]
         public List<CCItem> ListCCItemsOld(string userId, bool isColaborator)
         {
-            // Builds the same key as ListCCItems, so whichever runs first fills the entry the
-            // other reads.
-            return CacheModule.Medium.Get("ListCCItems(" + userId + "," + (isColaborator?"co":"!co"), () =>
+            // Its own key also starts with "ListCCItems", so ResetCCItemsList drops it too.
+            return CacheModule.Medium.Get("ListCCItemsOld(" + userId + "," + (isColaborator?"co":"!co"), () =>
             {
                 List<CCItem> items = new List<CCItem>();
                 List<Order> ppss = GetCCPPSs(userId);
@@ -248,7 +249,7 @@ namespace Privotor.BL.Services
 
         public List<CCItem> ListCCItems_old(string userId, bool isColaborator)
         {
-            return CacheModule.Medium.Get("ListCCItems(" + userId + "," + (isColaborator ? "co" : "!co"), () =>
+            return CacheModule.Medium.Get("ListCCItems_old(" + userId + "," + (isColaborator ? "co" : "!co"), () =>
             {
                 List<CCItem> entries = new List<CCItem>();
                 foreach (Order order in GetCCPPSs(userId))
@@ -292,7 +293,7 @@ namespace Privotor.BL.Services
         {
             // Cached per user and side. The key starts with "ListCCItems", so ResetCCItemsList
             // drops it; call that after costs or transfers change. ListCCItemsOld and
-            // ListCCItems_old build the same key.
+            // ListCCItems_old keep entries of their own.
             return CacheModule.Medium.Get("ListCCItems(" + userId + "," + (isColaborator ? "co" : "!co"), () =>
             {
                 List<CCItem> items = new List<CCItem>();

@@ -15,8 +15,8 @@ namespace Privotor.BL.Services
 
         /// <summary>
         /// Writes a semicolon-separated file in the system default code page and overwrites any
-        /// existing file. Every caption and cell is wrapped in double quotes, and DBNull cells
-        /// become empty strings.
+        /// existing file. Every caption and cell is wrapped in double quotes, with its own quotes
+        /// doubled, and DBNull cells become empty strings.
         /// </summary>
         public void ExportToCsv(string file, DataTable table)
         {
@@ -26,7 +26,7 @@ namespace Privotor.BL.Services
 
                 for (int i = 0; i < table.Columns.Count; ++i)
                 {
-                    list.Add("\"" + table.Columns[i].Caption + "\"");
+                    list.Add("\"" + table.Columns[i].Caption.Replace("\"", "\"\"") + "\"");
                 }
 
                 // Write columns
@@ -40,7 +40,7 @@ namespace Privotor.BL.Services
                     list.Clear();
                     for (int j = 0; j < table.Columns.Count; ++j)
                     {
-                        list.Add("\"" + table.Rows[i].ItemArray[j].ToString() + "\"");
+                        list.Add("\"" + table.Rows[i].ItemArray[j].ToString().Replace("\"", "\"\"") + "\"");
                     }
                     sw.WriteLine(string.Join(";", list.ToArray()));
                 }

@@ -148,7 +148,7 @@ namespace Privotor.BL.Services
                     testSsl = (bool)(options[4] ?? (object)false);
                 }
                 FtpWebRequest testRequest = CreateRequest(url, "NLST", testUser, testPass, testPasive, testSsl);
-                testRequest.GetResponse();
+                testRequest.GetResponse().Close();
             }
             catch (WebException)
             {
@@ -263,16 +263,17 @@ namespace Privotor.BL.Services
         }
 
         /// <summary>
-        /// Reads the whole file into memory before writing it. It uses its own WebClient instead of
-        /// the shared request, so it takes no lock and Disconnect cannot abort it.
+        /// Reads the whole file into memory before writing it. It uses its own request instead of
+        /// the shared one, so it takes no lock and Disconnect cannot abort it.
         /// </summary>
         public void DownloadFile(string url, string path)
         {
             url = URLHelper.Combine(server, url);
-            using (WebClient client = new WebClient())
+            using (WebResponse response = CreateRequest(url, "RETR", user, pass, pasive, ssl).GetResponse())
+            using (MemoryStream memory = new MemoryStream())
             {
-                client.Credentials = new NetworkCredential(user, pass);
-                byte[] data = client.DownloadData(url);
+                response.GetResponseStream().CopyTo(memory);
+                byte[] data = memory.ToArray();
                 using (FileStream fs = File.Create(path))
                 {
                     fs.Write(data, 0, data.Length);
@@ -293,6 +294,7 @@ namespace Privotor.BL.Services
             {
                 FileInfo finfo = new FileInfo(path);
                 CreateRequest(URLHelper.Combine(url, finfo.Name), "STOR");
+                request.ContentLength = finfo.Length;
                 using (Stream requestStream = request.GetRequestStream())
                 {
                     using (FileStream fs = File.OpenRead(path))
@@ -300,7 +302,6 @@ namespace Privotor.BL.Services
                         int bufferSize = 32768;
                         byte[] buffer = new byte[bufferSize];
                         int read = 0;
-                        request.ContentLength = fs.Length;
                         do
                         {
                             // Copies in 32768-byte chunks. The final zero-length read ends the
@@ -325,12 +326,8 @@ namespace Privotor.BL.Services
             Log("Uploading '" + path + "'");
             lock (requestLocker)
             {
-                byte[] data;
-                using (StreamReader reader = new StreamReader(path))
-                {
-                    data = System.Text.Encoding.UTF8.GetBytes(reader.ReadToEnd());
-                    reader.Close();
-                }
+                byte[] data = File.ReadAllBytes(path);
+                CreateRequest(URLHelper.Combine(url, Path.GetFileName(path)), "STOR");
                 request.ContentLength = data.Length;
                 using (Stream requestStream = request.GetRequestStream())
                 {

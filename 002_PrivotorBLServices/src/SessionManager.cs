@@ -136,8 +136,10 @@ namespace Privotor.BL.Services
         {
             if(status)
             {
-                // At most one online write is in flight, so a call while one exists does nothing.
-                if (connectionUpdater != null) return;
+                // At most one online write is in flight, so a call while one exists does nothing. A
+                // stopped worker whose write failed is replaced below.
+                Thread current = connectionUpdater;
+                if (current != null && current.ThreadState != ThreadState.Stopped) return;
 
                 lock (connectionUpdaterLock)
                 {
@@ -161,18 +163,19 @@ namespace Privotor.BL.Services
             }
             else
             {
-                if (connectionUpdater != null)
+                Thread current = connectionUpdater;
+                if (current != null)
                 {
-                    if(connectionUpdater.ThreadState == ThreadState.Running ||
-                        connectionUpdater.ThreadState == ThreadState.Background)
+                    if(current.IsAlive)
                     {
                         // An offline write waits for any pending online write, so the stored state
                         // ends as offline.
-                        connectionUpdater.Join();
+                        current.Join();
                     }
                 }
 
-                ThreadUpdateConnectionStatus(new object[]{ Logged, status });
+                if (Logged != null)
+                    ThreadUpdateConnectionStatus(new object[]{ Logged, status });
             }
         }
 

@@ -578,6 +578,7 @@ namespace Privotor.BL.Services
             }
 
             // update with an IN predicament because it's more optimized
+            if (ids.Count > 0)
             {
                 StringBuilder sb = new StringBuilder();
                 

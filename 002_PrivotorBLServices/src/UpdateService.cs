@@ -173,7 +173,9 @@ namespace Privotor.BL.Services
 
         public int GetNextVersion()
         {
-            return GetNextRelease().version;
+            // Already on the newest release, the next version is the current one.
+            PrivotorRelease next = GetNextRelease();
+            return next == null ? GetCurrentVersion() : next.version;
         }
 
         public void CancelDownloads()

@@ -131,6 +131,9 @@ namespace Privotor.BL.Services
 
                     foreach (var o in orders)
                     {
+                        if (temp.Contains(o))
+                            continue;
+
                         if (!(o.Idorder.ToString().Equals(term)) && !(o.Perioddate.ToString("yyyy-MM").Equals(term)))
                             continue;
 
@@ -309,6 +312,9 @@ namespace Privotor.BL.Services
             sb.Append(Message.T.State + "=" + ((short)MessageState.None));
             sb.Append(")");
 
+            if (lastMessage != null)
+                sb.Append(" AND " + Message.T.Idmessage + "<=" + lastMessage.Idmessage);
+
             return sb.ToString();
         }
         public List<Message> GetChatMessages(User from, User to, Message lastMessage)
@@ -482,7 +488,7 @@ namespace Privotor.BL.Services
                 //si no arrojo error cambiar el password
                 dao.ExecuteQuery(string.Format("UPDATE `{0}` SET `{1}`=PASSWORD('{2}') WHERE {3}='{4}'", User.T._Name, User.T.Password, Escape(newPass), User.T.Iduser, Escape(userId)));
             }
-            catch
+            catch (Excepcion)
             {
                 Thread.Sleep(3000);
                 throw new Excepcion("Contraseña incorrecta");
@@ -596,9 +602,9 @@ namespace Privotor.BL.Services
                     catch { } //excepciones silenciosas aca para que lo siga haciendo
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                throw ex;
+                throw;
             }
         }
         #endregion

@@ -93,11 +93,11 @@ namespace Privotor.Tests
             var table = new DataTable();
             table.Columns.Add("Id", typeof(int));
             table.Columns.Add("Nombre").Caption = "Razón social";
-            table.Rows.Add(1, "Acme");
+            table.Rows.Add(1, "Acme \"SA\"");
             table.Rows.Add(2, DBNull.Value);
             string file = Path.Combine(NewFolder("csv"), "out.csv");
             new ExportImport().ExportToCsv(file, table);
-            Assert.Equal(new[] { "\"Id\";\"Razón social\"", "\"1\";\"Acme\"", "\"2\";\"\"" }, File.ReadAllLines(file, System.Text.Encoding.Default));
+            Assert.Equal(new[] { "\"Id\";\"Razón social\"", "\"1\";\"Acme \"\"SA\"\"\"", "\"2\";\"\"" }, File.ReadAllLines(file, System.Text.Encoding.Default));
         }
     }
 }

@@ -126,6 +126,7 @@ namespace Privotor.Tests
             Assert.False(supervisor.IsPPSAssigned("adm", order.Idorder));
             Assert.Single(supervisor.FilterOnlyAssignedOrders("sup", users.GetPPSsToSelect(users.GetUser("adm"))));
             Assert.Equal("PPSs asignadas: 1", supervisor.GetSupervisorInfo(sup));
+            Assert.Equal("PPSs asignadas: 0", supervisor.GetSupervisorInfo(users.GetUser("adm")));
             Assert.Equal("Nsup Lsup", supervisor.GetSupervisorName("sup"));
             Assert.Equal(new[] { "sup" }, supervisor.ListSupervisors().Select(u => u.Iduser));
             Assert.Equal(new[] { "colab", "colab2" }, supervisor.ListCollaborators().Select(u => u.Iduser));

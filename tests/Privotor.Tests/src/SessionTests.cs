@@ -1,4 +1,6 @@
 using System;
+using System.Reflection;
+using System.Threading;
 using Common.Exceptions;
 using Privotor.BL.Services;
 using Privotor.Data.DAO;
@@ -23,6 +25,11 @@ namespace Privotor.Tests
             Assert.False(session.HavePermissions(UserType.Admin));
             Assert.Throws<Exception>(() => session.ValidatePermissions(UserType.Admin));
 
+            // A worker whose write failed has stopped without clearing its reference.
+            var failed = new Thread(() => { });
+            failed.Start();
+            failed.Join();
+            typeof(SessionManager).GetField("connectionUpdater", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(session, failed);
             session.UpdateConnectionStatus(true);
             WaitFor(() => new UserDAO().Get(new User { Iduser = "sup" }).Connected);
             Assert.True(new UserService(null).IsConnected("sup"));

@@ -93,6 +93,10 @@ namespace Privotor.Tests
                     Assert.True(cloud.Connect());
                     Assert.True(cloud.IsConnected);
                     Exercise(cloud, "raiz");
+                    string bin = Path.Combine(NewFolder("bin"), "datos.bin");
+                    File.WriteAllBytes(bin, new byte[] { 0xFF, 0x00, 0xC3, 0x28 });
+                    cloud.UploadFile_("raiz", bin);
+                    Assert.Equal(new byte[] { 0xFF, 0x00, 0xC3, 0x28 }, File.ReadAllBytes(Path.Combine(dir, "raiz", "datos.bin")));
 
                     foreach (string f in Directory.GetFiles("Logs"))
                         File.Delete(f);

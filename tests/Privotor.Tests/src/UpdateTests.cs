@@ -42,6 +42,8 @@ namespace Privotor.Tests
                     Assert.Equal(1, update.GetCurrentVersion());
                     Assert.Equal(3, update.GetLastVersion());
                     Assert.Equal(2, update.GetNextVersion());
+                    File.WriteAllText("version.txt", "3\n");
+                    Assert.Equal(3, new UpdateService { Repository = update.Repository }.GetNextVersion());
                     Assert.False(update.IsUpdated(1));
                     Assert.True(update.IsUpdated(3));
 

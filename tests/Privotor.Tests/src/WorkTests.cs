@@ -42,6 +42,7 @@ namespace Privotor.Tests
             Assert.True(colab.HasPPSAssigned("colab", order.Idorder));
             Assert.False(colab.HasPPSAssigned("colab2", order.Idorder));
             Assert.Equal(new[] { "B1" }, colab.ListPPSItems(order.Idorder, "colab").Select(j => j.Codigo));
+            Assert.Empty(colab.ListPPSItems(order.Idorder, "colab2"));
             Assert.Equal(2, colab.ListOrderItems(order.Idorder, null).Count);
             Assert.Equal(new[] { "Carla/Acme" }, colab.GetEnabledFtpFolders("colab"));
 
