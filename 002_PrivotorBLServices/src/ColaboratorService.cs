@@ -478,12 +478,12 @@ namespace Privotor.BL.Services
             ExtraDAO dao = new ExtraDAO();
             Extra item = new Extra() { Idextra = key, User_iduser = userId };
             var extra = dao.Get(item, Extra.T.Value);
-            // A missing row is inserted and a row with any value other than "1" is updated, so
-            // repeat calls leave the flag at "1".
+            // A missing row is inserted, and a row with an empty value or any value other than
+            // "1" is updated, so repeat calls leave the flag at "1".
             if (extra == null || string.IsNullOrEmpty(extra.Value))
             {
                 item.Value = "1";
-                dao.Insert(item);
+                dao.Save(item);
             }
             else if (!extra.Value.Equals("1"))
             {
