@@ -26,5 +26,5 @@ CREATE USER IF NOT EXISTS 'privotor'@'127.0.0.1' IDENTIFIED BY 'privotor';
 GRANT ALL ON privotor.* TO 'privotor'@'localhost';
 GRANT ALL ON privotor.* TO 'privotor'@'127.0.0.1';
 SQL
-mariadb --socket="$sock" -uroot privotor < "$root/003_PrivotorDataDAO/sql/privotor.sql"
+mariadb --socket="$sock" -uroot privotor < "$root/Privotor.Data/sql/privotor.sql"
 echo "MariaDB ready on 127.0.0.1:3307, database privotor"

@@ -1,4 +1,4 @@
--- Esquema de la base de Privotor (MariaDB), derivado de las entidades de 004_PrivotorEntities y
+-- Esquema de la base de Privotor (MariaDB), derivado de las entidades de Privotor.Entities y
 -- de las consultas de los servicios.
 
 CREATE TABLE `user` (
