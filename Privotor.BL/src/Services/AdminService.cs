@@ -178,7 +178,7 @@ namespace Privotor.BL.Services
 
         public List<User> FilterUsers(List<User> users, string search)
         {
-            return !String.IsNullOrEmpty(search) ? users.Where(u => u.Search(search)).Cast<User>().ToList() : users;
+            return !String.IsNullOrEmpty(search) ? users.Where(u => u.Search(search)).ToList() : users;
         }
 
         public void DeleteUser(ISessionManager session, User user, bool suspend, string motivo)
@@ -777,7 +777,6 @@ namespace Privotor.BL.Services
 
         public void CreateTemplate(ISessionManager session, Ordertemplate template, List<Job_has_ordertemplate> list)
         {
-            var contribId = template.Contribid;
             var tDao = new TemplateDAO();
             template = tDao.Insert(template);
             var ihoDao = new TemplateItemDAO();
@@ -790,7 +789,6 @@ namespace Privotor.BL.Services
 
         public void EditTemplate(ISessionManager session, Ordertemplate template, List<Job_has_ordertemplate> list)
         {
-            var contribId = template.Contribid;
             //Primero borro el template y sus items
             this.DeleteTemplate(template.Idordertemplate);
             this.CreateTemplate(session, template, list);
@@ -831,8 +829,7 @@ namespace Privotor.BL.Services
         public List<User> ListUsersMail()
         {
             var dao = new UserDAO();
-            List<User> users = dao.List(QueryHelper.UserNotDeleted, User.T.Iduser, User.T.Mail);
-            return users;
+            return dao.List(QueryHelper.UserNotDeleted, User.T.Iduser, User.T.Mail);
         }
     }
 }

@@ -55,8 +55,7 @@ namespace Privotor.BL.Services
             return Modules.CacheModule.Medium.Get<User>("GetUserFromContrib(" + contribId + ")", delegate
             {
                 UserDAO uDAO = new UserDAO();
-                User u = uDAO.Get(User.T.Iduser + " IN (SELECT " + Client.T.Contador + " FROM " + Client.T._Name + " WHERE " + Client.T.Idclient + "=" + contribId + ")");
-                return u;
+                return uDAO.Get(User.T.Iduser + " IN (SELECT " + Client.T.Contador + " FROM " + Client.T._Name + " WHERE " + Client.T.Idclient + "=" + contribId + ")");
             });
         }
 
@@ -97,9 +96,9 @@ namespace Privotor.BL.Services
         public void SaveOrder(User logged, Order initialOrder, Order currentOrder, Dictionary<string, Orderitem> items)
         {
             OrderDAO dao = new OrderDAO();
-            // Type 1 is treated as the accountant role: such a user never deletes missing items
-            // and saves only items whose Worker is their own id.
-            bool logAccountant = logged.Type == 1; // OJO con esta bandera que puede estar asociada a datos quemados en el fron
+            // A collaborator never deletes missing items and saves only items whose Worker is
+            // their own id.
+            bool logColaborator = logged.Type == (short)UserType.Colaborator; // OJO con esta bandera que puede estar asociada a datos quemados en el fron
 
             try
             {
@@ -118,7 +117,7 @@ namespace Privotor.BL.Services
                 // item set used to find removed items.
                 List<Orderitem> initialItems = ListPPSItems(currentOrder); // Items originales de la orden.
 
-                if (!logAccountant)
+                if (!logColaborator)
                 {
                     // Buscamos en los items originales y borramos los que ya no están en la lista final
                     bool ex; // Bandera para saber si un item original esta en la lista final
@@ -146,17 +145,16 @@ namespace Privotor.BL.Services
                 // Guardamos los items de la orden
                 foreach (Orderitem item in items.Values)
                 {
-                    if (logAccountant == false || (!string.IsNullOrEmpty(item.Worker) && item.Worker.Equals(logged.Iduser)))
+                    if (logColaborator == false || (!string.IsNullOrEmpty(item.Worker) && item.Worker.Equals(logged.Iduser)))
                     {
                         // An id of zero or below marks a new item. It gets this order's id and a
                         // recomputed total before insert, so the stored subtotal matches its
                         // quantity.
                         if (item.Idorderitem <= 0)
                         {
-                            // Always true here for non-accountants, since accountants only reach
-                            // this block as Type 1. Only their new items start as
-                            // Materialization_Asigned.
-                            if (logged.Type != 1)
+                            // Always true here for users other than collaborators, whose new
+                            // items are the only ones that start as Unstarted.
+                            if (logged.Type != (short)UserType.Colaborator)
                                 item.Statuss = (short)OrderItemStatus.Unstarted;
                             item.Order_idorder = currentOrder.Idorder;
                             item.UpdateTotal();
@@ -175,7 +173,7 @@ namespace Privotor.BL.Services
                 }
 
                 // Reparamos los status de la orden
-                if (currentOrder.Statuss != 3) // Si fué archivada, no debemos cambiar el status
+                if (currentOrder.Statuss != (short)OrderStatus.Archived) // Si fué archivada, no debemos cambiar el status
                 {
                     // A failing repair procedure is swallowed, so the items saved above stay saved
                     // even when it fails.
@@ -309,8 +307,8 @@ namespace Privotor.BL.Services
             // it is passed to Update alongside the changed order.
             Order lastOrder = dao.Get(new Order() { Idorder = order.Idorder });
 
-            // Status 0 is an open order and cannot be archived.
-            if (lastOrder.Statuss == 0)
+            // An open order cannot be archived.
+            if (lastOrder.Statuss == (short)OrderStatus.Openned)
             {
                 throw new Common.Exceptions.Excepcion("Error, no se puede conformar un PPS abierta. El colaborador debe finalizar todas las tareas primero.", "Error");
             }
@@ -327,7 +325,7 @@ namespace Privotor.BL.Services
                 {
                     throw new Common.Exceptions.Excepcion("El item " + itm.Idorderitem + " no está finalizado.");
                 }
-                else if (itm.Worker == null || string.IsNullOrEmpty(itm.Worker))
+                else if (string.IsNullOrEmpty(itm.Worker))
                 {
                     throw new Common.Exceptions.Excepcion("El item " + itm.Idorderitem + " no está asignado a ningún colaborador", "Operación cancelada");
                 }
@@ -338,9 +336,8 @@ namespace Privotor.BL.Services
             }
 
             order.Clientaccepteddate = DateTime.Now;
-            // Status 3 is the archived state that SaveOrder checks before running the repair
-            // procedure.
-            order.Statuss = 3;
+            // SaveOrder checks the archived state before running the repair procedure.
+            order.Statuss = (short)OrderStatus.Archived;
             order.Conformedvalue = total;
             dao.Update(order, lastOrder);
             // Notification errors are swallowed so the archived order stays committed.
@@ -434,28 +431,19 @@ namespace Privotor.BL.Services
                 }
 
                 // Recorremos los descargos
-                short type;
-                int ppsId;
-                OrderDAO oDAO;
-                Order oRDO, oWHR;
                 foreach (Creditdischarge d in discharges)
                 {
                     string desc = d.Description, contribName = string.Empty;
-                    type = d.Type;
-                    switch (type)
+                    switch (d.Type)
                     {
                         case DischargeType.Order:
-                            // For CONFORM_PPS the Tag holds the order id. int.Parse throws on a
-                            // non-numeric tag, and that aborts the whole statement. Other
+                            // For an order discharge the Tag holds the order id. int.Parse throws
+                            // on a non-numeric tag, and that aborts the whole statement. Other
                             // discharge types leave the contributor name empty.
-                            ppsId = int.Parse(d.Tag);
+                            OrderDAO oDAO = new OrderDAO();
+                            Order pps = oDAO.Get(new Order() { Idorder = int.Parse(d.Tag) }, Order.T.Client_idclient);
 
-                            oDAO = new OrderDAO();
-                            oWHR = new Order();
-                            oWHR.Idorder = ppsId;
-                            oRDO = oDAO.Get(oWHR, Order.T.Client_idclient);
-
-                            contribName = GetContribName(oRDO.Client_idclient);
+                            contribName = GetContribName(pps.Client_idclient);
                             break;
                         case DischargeType.RefoundMoney:
 
@@ -473,7 +461,7 @@ namespace Privotor.BL.Services
                 }
 
                 // Ordenamos por tiempo
-                return items.OrderBy(m => m.Fecha).Cast<ClientCCItem>().ToList();
+                return items.OrderBy(m => m.Fecha).ToList();
             });
         }
 
@@ -533,7 +521,7 @@ namespace Privotor.BL.Services
                     Message = message,
                     Notifdate = DateTime.Now,
                     Other = r.Idpayrequest.ToString(),
-                    Type = 5,
+                    Type = (short)NotificationType.PayAlert,
                     Viewed = 0
                 };
                 service.NotifyToAdmins(n);

@@ -133,9 +133,8 @@ namespace Privotor.BL.Services
             ClientDAO daoCliente = new ClientDAO();
             ContadorDAO daoContador = new ContadorDAO();
             OrderDAO daoOrder = new OrderDAO();
-            OrderItemDAO daoOrderItem = new OrderItemDAO();
             List<Order> orders = daoOrder.List(Order.T.Idorder + " IN (SELECT " + Orderitem.T.Order_idorder + " FROM " + Orderitem.T._Name + " AS i WHERE i." + Orderitem.T.Statuss + " NOT IN (" + (short)OrderItemStatus.Unassigned + ") AND i." + Orderitem.T.Worker + "='" + EscapeSql(userId) + "')", Order.T.Idorder);
-            List<string> ftp1 = new List<string>();
+            List<string> folders = new List<string>();
             // Per-call caches let orders sharing a client or accountant reuse one lookup.
             Dictionary<int, Order> orderCache = new Dictionary<int, Order>();
             Dictionary<int, Client> clienteCache = new Dictionary<int, Client>();
@@ -162,12 +161,12 @@ namespace Privotor.BL.Services
                 }
                 // The accountant folder comes first, then the client folder beneath it.
                 string folder = URLHelper.Combine(contador.Folder, client.Folder);
-                if (!ftp1.Contains(folder))
+                if (!folders.Contains(folder))
                 {
-                    ftp1.Add(folder);
+                    folders.Add(folder);
                 }
             }
-            return ftp1.ToArray();
+            return folders.ToArray();
         }
 
         /// <summary>
@@ -446,8 +445,7 @@ namespace Privotor.BL.Services
 
             // Combines the order filter, the worker filter and the GetLastReprocess condition with
             // AND.
-            Reprocess reprocess = dao.Get(subQuery + " AND " + query + " AND " + lastReprocess);
-            return reprocess;
+            return dao.Get(subQuery + " AND " + query + " AND " + lastReprocess);
         }
 
         public bool HasReprocess(string workerId, int orderId)
@@ -463,8 +461,7 @@ namespace Privotor.BL.Services
         public Reprocess GetReprocess(int reprocessId)
         {
             ReprocessDAO dao = new ReprocessDAO();
-            Reprocess reprocess = dao.Get(new Reprocess() { Idreprocess = reprocessId });
-            return reprocess;
+            return dao.Get(new Reprocess() { Idreprocess = reprocessId });
         }
 
         /// <summary>

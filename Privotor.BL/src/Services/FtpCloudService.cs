@@ -13,7 +13,7 @@ using Privotor.Services;
 namespace Privotor.BL.Services
 {
     /// <summary>
-    /// Helper for intraacction
+    /// FTP implementation of the cloud service.
     /// </summary>
     public class FtpCloudService : ICloudService
     {
@@ -34,7 +34,7 @@ namespace Privotor.BL.Services
         /// <summary>
         /// Passive mode by default, and a 20000 ms timeout for each request.
         /// </summary>
-        private bool pasive = true;
+        private bool passive = true;
         private int timeout = 20000;
 
         public FtpCloudService()
@@ -82,7 +82,7 @@ namespace Privotor.BL.Services
             }
             if (options.Length >= 4)
             {
-                pasive = bool.Parse((options[3] ?? (object)true).ToString());
+                passive = bool.Parse((options[3] ?? (object)true).ToString());
             }
             if (options.Length >= 5)
             {
@@ -93,7 +93,7 @@ namespace Privotor.BL.Services
             // credentials.
             if (!string.IsNullOrEmpty(localServer) && !localServer.Equals(this.server))
             {
-                if (TestServer(localServer, user, pass, pasive, ssl))
+                if (TestServer(localServer, user, pass, passive, ssl))
                 {
                     this.server = localServer;
                 }
@@ -137,17 +137,17 @@ namespace Privotor.BL.Services
                 }
                 string testUser = (options[1] ?? "").ToString();
                 string testPass = (options[2] ?? "").ToString();
-                bool testPasive = true;
+                bool testPassive = true;
                 bool testSsl = false;
                 if (options.Length >= 4)
                 {
-                    testPasive = (bool)(options[3] ?? (object)true);
+                    testPassive = (bool)(options[3] ?? (object)true);
                 }
                 if (options.Length >= 5)
                 {
                     testSsl = (bool)(options[4] ?? (object)false);
                 }
-                FtpWebRequest testRequest = CreateRequest(url, "NLST", testUser, testPass, testPasive, testSsl);
+                FtpWebRequest testRequest = CreateRequest(url, "NLST", testUser, testPass, testPassive, testSsl);
                 testRequest.GetResponse().Close();
             }
             catch (WebException)
@@ -245,17 +245,17 @@ namespace Privotor.BL.Services
         private void CreateRequest(string url, string method)
         {
             // Stores the request in the shared field, so callers must hold requestLocker.
-            request = CreateRequest(url, method, user, pass, pasive, ssl);
+            request = CreateRequest(url, method, user, pass, passive, ssl);
         }
 
-        private FtpWebRequest CreateRequest(string url, string method, string user, string pass, bool pasive, bool ssl)
+        private FtpWebRequest CreateRequest(string url, string method, string user, string pass, bool passive, bool ssl)
         {
             FtpWebRequest ftpRequest = (FtpWebRequest)WebRequest.Create(url);
             ftpRequest.Method = method;
             ftpRequest.Credentials = new NetworkCredential(user, pass);
             // Opens a new connection for each request. Binary mode transfers file bytes unchanged.
             ftpRequest.KeepAlive = false;
-            ftpRequest.UsePassive = pasive;
+            ftpRequest.UsePassive = passive;
             ftpRequest.UseBinary = true;
             ftpRequest.EnableSsl = ssl;
             ftpRequest.Timeout = timeout;
@@ -269,7 +269,7 @@ namespace Privotor.BL.Services
         public void DownloadFile(string url, string path)
         {
             url = URLHelper.Combine(server, url);
-            using (WebResponse response = CreateRequest(url, "RETR", user, pass, pasive, ssl).GetResponse())
+            using (WebResponse response = CreateRequest(url, "RETR", user, pass, passive, ssl).GetResponse())
             using (MemoryStream memory = new MemoryStream())
             {
                 response.GetResponseStream().CopyTo(memory);

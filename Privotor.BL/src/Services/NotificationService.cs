@@ -284,9 +284,7 @@ namespace Privotor.BL.Services
                     QueryHelper.UserNotDeleted}) :
                     QueryHelper.UserAdmin;
 
-                List<User> admins = dao.List(where, User.T.Iduser);
-
-                return admins;
+                return dao.List(where, User.T.Iduser);
             });
         }
 
@@ -377,7 +375,7 @@ namespace Privotor.BL.Services
                 Message = text,
                 Notifdate = DateTime.Now,
                 Other = "",
-                Type = 0,
+                Type = (short)NotificationType.Message,
                 User_iduser = colab.Iduser,
                 Viewed = 0
             });

@@ -60,25 +60,25 @@ namespace Privotor.BL.Services
         /// </summary>
         public bool IsColaborator
         {
-            get { return user.Type == 1; }
+            get { return user.Type == (short)UserType.Colaborator; }
         }
 
         public bool IsAdmin
         {
-            get { return user.Type == 7; }
+            get { return user.Type == (short)UserType.Admin; }
         }
         public bool IsClient
         {
-            get { return user.Type == 0; }
+            get { return user.Type == (short)UserType.Client; }
         }
         public bool IsSupervisor
         {
-            get { return user.Type == 3; }
+            get { return user.Type == (short)UserType.Supervisor; }
         }
 
         public void GuestLogin()
         {
-            Logged = new User() { Iduser = "guest", Status=0 };
+            Logged = new User() { Iduser = "guest", Status = (short)UserState.NotConfirmed };
         }
 
         public void Login(string userName, string password)

@@ -90,10 +90,10 @@ namespace Privotor.BL.Services
                 foreach (Orderitem item in oitemdao.ListFromOrder(ord.Idorder, workerId))
                 {
 
-                    // Status 5 counts as fully done: 100 points per finished item, so RealProgress
-                    // is the percentage finished. Example: 1 finished of 4 items gives 100 / 4 =
-                    // 25.
-                    if (item.Statuss== 5)
+                    // A finished item counts as fully done: 100 points per finished item, so
+                    // RealProgress is the percentage finished. Example: 1 finished of 4 items gives
+                    // 100 / 4 = 25.
+                    if (item.Statuss == (short)OrderItemStatus.Finished)
                     {
                         hoursTotal += 100;
                         finishedTotal++;
@@ -337,7 +337,6 @@ namespace Privotor.BL.Services
             item.Idorderitem = orderItemID;
             item.Worker = colaboratorId;
             item.Estimateddate = estimatedEnd;
-            item.Statuss = item.Statuss;
 
             // resetear la cache para que ahora aparezca el colaborador en los cambios
             CacheModule.Min.Remove("jobs.list.fromorder=" + item.Order_idorder);
@@ -474,11 +473,11 @@ namespace Privotor.BL.Services
             return dao.List(inquery, User.T.Iduser, User.T.Name, User.T.Lname);
         }
 
-        public Privotor.Entities.Supervisor_califica_worker GetCalification(string supervisorId, string workerId, int ppsId)
+        public Supervisor_califica_worker GetCalification(string supervisorId, string workerId, int ppsId)
         {
             CalificationDAO dao = new CalificationDAO();
 
-            return dao.Get(new Entities.Supervisor_califica_worker()
+            return dao.Get(new Supervisor_califica_worker()
             {
                 Supervisor_user_iduser = supervisorId,
                 Order_idorder = ppsId,
@@ -492,7 +491,7 @@ namespace Privotor.BL.Services
 
             CalificationDAO dao = new CalificationDAO();
 
-            Privotor.Entities.Supervisor_califica_worker c = new Entities.Supervisor_califica_worker()
+            Supervisor_califica_worker c = new Supervisor_califica_worker()
             {
                 Calification = (short)calification,
                 Note = description,
@@ -514,10 +513,7 @@ namespace Privotor.BL.Services
             string reprocLast = dao.Queries.GetLastReprocess();
             string fromOrder = dao.Queries.FromOrder(orderId);
 
-            Reprocess rea = dao.Get(string.Join(" AND ", new string[] { fromOrder, reprocLast }));
-
-
-            return rea;
+            return dao.Get(string.Join(" AND ", new string[] { fromOrder, reprocLast }));
         }
 
         public bool HasReprocess(int orderId)
@@ -593,28 +589,24 @@ namespace Privotor.BL.Services
             }
 
             // notify to users...
+            try
             {
-                {
-                    try
-                    {
-                        NotificationDAO ndao = new NotificationDAO();
+                NotificationDAO ndao = new NotificationDAO();
 
-                        foreach (string u in users)
-                        {
-                            ndao.Insert(new Notification()
-                            {
-                                Message = "Se ha pedido reproceso en tareas del PPS " + orderId,
-                                Notifdate = DateTime.Now,
-                                Other = reprocess.Idreprocess.ToString(),
-                                Type = (short)NotificationType.Reprocess,
-                                User_iduser = u,
-                                Viewed = 0
-                            });
-                        }
-                    }
-                    catch { }
+                foreach (string u in users)
+                {
+                    ndao.Insert(new Notification()
+                    {
+                        Message = "Se ha pedido reproceso en tareas del PPS " + orderId,
+                        Notifdate = DateTime.Now,
+                        Other = reprocess.Idreprocess.ToString(),
+                        Type = (short)NotificationType.Reprocess,
+                        User_iduser = u,
+                        Viewed = 0
+                    });
                 }
             }
+            catch { }
         }
 
         public List<JobAndOrderItem> ListPPSJobAndItemsReprocess(ISessionManager session, IUserService user, int orderId)
@@ -627,19 +619,19 @@ namespace Privotor.BL.Services
 
             // Caches jobs by id, so each distinct job is fetched once. Example: 5 items over 2
             // jobs means 2 job queries.
-            Dictionary<int, Job> jobSafe = new Dictionary<int, Job>();
+            Dictionary<int, Job> jobCache = new Dictionary<int, Job>();
 
             Job j = null;
             foreach (Orderitem ooi in items)
             {
-                if (!jobSafe.TryGetValue(ooi.Job_idjob, out j))
+                if (!jobCache.TryGetValue(ooi.Job_idjob, out j))
                 {
                     j = jdao.Get(new Job()
                     {
                         Idjob = ooi.Job_idjob
                     });
 
-                    jobSafe[ooi.Job_idjob] = j;
+                    jobCache[ooi.Job_idjob] = j;
                 }
 
                 jobAndItems.Add(new JobAndOrderItem(session, user, j, ooi));
@@ -659,19 +651,19 @@ namespace Privotor.BL.Services
             List<JobAndOrderItem> jobAndItems = new List<JobAndOrderItem>();
 
             // Caches jobs by id, so each distinct job is fetched once per call.
-            Dictionary<int, Job> jobSafe = new Dictionary<int, Job>();
+            Dictionary<int, Job> jobCache = new Dictionary<int, Job>();
 
             Job j = null;
             foreach (Orderitem ooi in items)
             {
-                if (!jobSafe.TryGetValue(ooi.Job_idjob, out j))
+                if (!jobCache.TryGetValue(ooi.Job_idjob, out j))
                 {
                     j = jdao.Get(new Job()
                     {
                         Idjob = ooi.Job_idjob
                     });
 
-                    jobSafe[ooi.Job_idjob] = j;
+                    jobCache[ooi.Job_idjob] = j;
                 }
 
                 jobAndItems.Add(new JobAndOrderItem(j, ooi));

@@ -50,12 +50,12 @@ namespace Privotor.BL.Services
 
             simpleDownloader = new SimpleDownloader();
             simpleDownloader.OnFinish += onFinish;
-            simpleDownloader.OnFinish += simpleDownloader_OnDownloadFinish;
+            simpleDownloader.OnFinish += simpleDownloader_OnRepositoryFinish;
             simpleDownloader.Add(new SimpleDownload(RepositoryUrl, file.FullName));
             simpleDownloader.Start();
         }
 
-        void simpleDownloader_OnDownloadFinish(object sender, EventArgs e)
+        void simpleDownloader_OnRepositoryFinish(object sender, EventArgs e)
         {
             simpleDownloader = null;
         }

@@ -96,7 +96,7 @@ namespace Privotor.BL.Services
             bool resultado = false;
             foreach (var palabra in query.Split('+'))
             {
-                bool culpable = true;
+                bool coincide = true;
                 foreach (var p in palabra.Split(' '))
                 {
                     if (string.IsNullOrEmpty(p))
@@ -104,10 +104,10 @@ namespace Privotor.BL.Services
 
                     if (!element.Contains(p))
                     {
-                        culpable = false;
+                        coincide = false;
                     }
                 }
-                resultado = resultado ? true : culpable;
+                resultado = resultado || coincide;
             }
             return resultado;
         }
@@ -120,8 +120,6 @@ namespace Privotor.BL.Services
             if (string.IsNullOrEmpty(search) == false)
             {
 
-                OrderDAO dao = new OrderDAO();
-                
                 List<Order> temp = new List<Order>();
 
                 foreach (var term in search.Split(' '))
@@ -166,12 +164,10 @@ namespace Privotor.BL.Services
             }
             #endregion
 
-            ordenes = ordenes.Where(r => (onlyUnassignedPPSs == false || string.IsNullOrEmpty(r.Supervisor)) &&
+            return ordenes.Where(r => (onlyUnassignedPPSs == false || string.IsNullOrEmpty(r.Supervisor)) &&
                 (showAcceptedOrders || r.Statuss < (short)OrderStatus.Accepted) &&
                 (showRejectedOrders || r.Statuss < (short)OrderStatus.Rejected))
-                     .Cast<Order>().ToList();
-
-            return ordenes;
+                     .ToList();
         }
         #endregion
         #region METODO: SendMessage
@@ -234,15 +230,12 @@ namespace Privotor.BL.Services
                 "(" + Message.T.Sender + "='" + Escape(user.Iduser) + "' OR " + Message.T.Receiver + "='" + Escape(user.Iduser) + "')" +
                 " AND " + Message.T.State + ">=" + ((short)MessageState.ForumMessage));
 
-            short deleteBitR = 2;
-            short deleteBitS = 4;
-            short forumBit = 8;
             //verificar si el usuario que recupera el mensaje esta en condiciones de verlo (no haberlo borrado)
             List<Message> filtrados = messages.Where(m =>
-                    ((((m.State & deleteBitR) == 0) && m.Receiver.Equals(user.Iduser)) //no esta borrado del receptor y el receptor es el usuario logueado 
-                    || (((m.State & deleteBitS) == 0) && m.Sender.Equals(user.Iduser))) //o no esta borrado del emisor y el emisor es el usuario logueado
-                    && (0 != (m.State & forumBit))
-                    ).Cast<Message>().ToList();
+                    ((((m.State & (short)MessageState.ReceptorDelete) == 0) && m.Receiver.Equals(user.Iduser)) //no esta borrado del receptor y el receptor es el usuario logueado 
+                    || (((m.State & (short)MessageState.SenderDelete) == 0) && m.Sender.Equals(user.Iduser))) //o no esta borrado del emisor y el emisor es el usuario logueado
+                    && (0 != (m.State & (short)MessageState.ForumMessage))
+                    ).ToList();
 
             //marcar todos como visto
             foreach (var m in filtrados)
