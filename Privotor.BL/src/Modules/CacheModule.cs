@@ -29,11 +29,6 @@ namespace Privotor.BL.Modules
             return (T)GetOrLoad(key, () => load());
         }
 
-        public T Get<T>(string key, Delegate load)
-        {
-            return (T)GetOrLoad(key, () => load.DynamicInvoke());
-        }
-
         private object GetOrLoad(string key, Func<object> load)
         {
             KeyValuePair<DateTime, object> entry;

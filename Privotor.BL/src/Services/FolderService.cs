@@ -53,7 +53,7 @@ namespace Privotor.BL.Services
             // only on a cache miss. A folder deleted later is not recreated while the entry is
             // cached.
             return CacheModule.Long.Get<string>("FolderService.CreateContribFolder." + clientId
-                , (Object_Void)(delegate
+                , delegate
                     {
                         ClientDAO dao = new ClientDAO();
                         Client contrib = dao.Get(new Client { Idclient = clientId }, Client.T.Contador, Client.T.Folder);
@@ -62,7 +62,7 @@ namespace Privotor.BL.Services
                         Contador client = client_dao.Get(new Contador { User_iduser = contrib.Contador }, Contador.T.Folder);
 
                         return this.CreateContribFolder(service, client, contrib);
-                    }));
+                    });
         }
 
         public void CreatePeriodFolder(ICloudService service, int clientId, DateTime period)

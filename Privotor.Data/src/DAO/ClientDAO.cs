@@ -10,7 +10,7 @@ namespace Privotor.Data.DAO
         {
             string sql = "SELECT COUNT(*)>0 FROM " + Entities.Client.T._Name +
                 " WHERE " + Entities.Client.T.Folder + "='" + QueryHelper.EscapeString(folder) + "' AND " +
-                Entities.Client.T.Contador + "='" + QueryHelper.EscapeString(userId) + "'"; ;
+                Entities.Client.T.Contador + "='" + QueryHelper.EscapeString(userId) + "'";
             DataSet ds = ExecuteQuery(sql);
             return DataSetHelper.GetValueAsBoolean(ds);
         }
@@ -19,7 +19,7 @@ namespace Privotor.Data.DAO
         {
             string sql = "SELECT COUNT(*)>0 FROM " + Entities.Client.T._Name +
                 " WHERE " + Entities.Client.T.Name + "='" + QueryHelper.EscapeString(name) + "' AND " +
-                Entities.Client.T.Contador + "='" + QueryHelper.EscapeString(userId) + "'"; ;
+                Entities.Client.T.Contador + "='" + QueryHelper.EscapeString(userId) + "'";
             DataSet ds = ExecuteQuery(sql);
             return DataSetHelper.GetValueAsBoolean(ds);
         }

@@ -8,7 +8,6 @@ namespace Privotor.Data.DAO
     {
         public override List<Entities.Contador> List(string where)
         {
-            UserDAO udao = new UserDAO();
             List<Entities.Contador> contadors = base.List(where);
             for (int i = 0; i < contadors.Count; i++)
                 contadors[i] = AssignExtraData(contadors[i]);
@@ -17,7 +16,6 @@ namespace Privotor.Data.DAO
 
         public override List<Entities.Contador> List()
         {
-            UserDAO udao = new UserDAO();
             List<Entities.Contador> contadors = base.List();
             for (int i = 0; i < contadors.Count; i++)
                 contadors[i] = AssignExtraData(contadors[i]);

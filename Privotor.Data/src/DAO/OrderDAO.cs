@@ -44,18 +44,16 @@ namespace Privotor.Data.DAO
 
         public List<Privotor.Entities.Order> ListOpennedFromColaborator( string workerId )
         {
-            List<Entities.Order> orders = List(Privotor.Entities.Order.T.Statuss + @"=" + ((int)OrderStatus.Openned).ToString() + @" AND " + 
+            return List(Privotor.Entities.Order.T.Statuss + @"=" + ((int)OrderStatus.Openned).ToString() + @" AND " + 
                 Privotor.Entities.Order.T.Idorder + @" IN (SELECT " + Privotor.Entities.Orderitem.T.Order_idorder + @" FROM " +
                 Privotor.Entities.Orderitem.T._Name + @" WHERE " + Privotor.Entities.Orderitem.T.Worker + @"='" + QueryHelper.EscapeString(workerId) + @"')");
-            return orders;
         }
 
         public List<Privotor.Entities.Order> ListOpenned()
         {
-            List<Entities.Order> orders = List(Privotor.Entities.Order.T.Statuss + @"=" + ((int)OrderStatus.Openned).ToString() + @" AND " +
+            return List(Privotor.Entities.Order.T.Statuss + @"=" + ((int)OrderStatus.Openned).ToString() + @" AND " +
                 Privotor.Entities.Order.T.Idorder + @" IN (SELECT " + Privotor.Entities.Orderitem.T.Order_idorder + @" FROM " +
                 Privotor.Entities.Orderitem.T._Name + @")");
-            return orders;
         }
     }
 }

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Privotor.Tests
 {
-    // J16 account and user facts, J17 settings, J21 CSV export.
+    // Account and user facts, settings, CSV export.
     public class AccountTests : DbTest
     {
         private readonly UserService users = new UserService(null);

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Privotor.Tests
 {
-    // J2 users, J3 contributors and folders, J4 job catalogue and templates.
+    // Users, contributors and folders, job catalogue and templates.
     public class AdminTests : DbTest
     {
         private readonly AdminService admin = new AdminService();

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Privotor.Tests
 {
-    // J22 and the entity rules the jobs rest on.
+    // Status labels and the entity rules the services rest on.
     public class EntitiesTests
     {
         [Fact]

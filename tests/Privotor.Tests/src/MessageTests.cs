@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Privotor.Tests
 {
-    // J13 messages, chat and forum; J14 notifications; J15 mail.
+    // Messages, chat and forum; notifications; mail.
     public class MessageTests : DbTest
     {
         private readonly NotificationService notif = new NotificationService();

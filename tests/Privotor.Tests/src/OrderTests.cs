@@ -59,7 +59,7 @@ namespace Privotor.Tests
         }
     }
 
-    // J5 orders, J6 supervision, J7 reprocess, J9 ratings.
+    // Orders, supervision, reprocess, ratings.
     public class OrderTests : OrderTestBase
     {
         [Fact]

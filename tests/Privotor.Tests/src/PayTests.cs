@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Privotor.Tests
 {
-    // J11: pay alerts and currencies.
+    // Pay alerts and currencies.
     public class PayTests : DbTest
     {
         private readonly NotificationService notif = new NotificationService();

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Privotor.Tests
 {
-    // J1: sign in and roles.
+    // Sign in and roles.
     public class SessionTests : DbTest
     {
         [Fact]

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Privotor.Tests
 {
-    // J20: sounds, loaded from the host program's resources (example/ stands in for it).
+    // Sounds, loaded from the host program's resources (example/ stands in for it).
     public class SoundTests
     {
         /// <summary>

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Privotor.Tests
 {
-    // J18: file storage on the local disk and on FTP; zipping and sending the logs.
+    // File storage on the local disk and on FTP; zipping and sending the logs.
     public class StorageTests : DbTest
     {
         internal static int FreePort()

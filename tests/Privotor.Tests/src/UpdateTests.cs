@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Privotor.Tests
 {
-    // J19: updates from a release repository served over HTTP.
+    // Updates from a release repository served over HTTP.
     public class UpdateTests
     {
         [Fact]

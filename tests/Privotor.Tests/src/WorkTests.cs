@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Privotor.Tests
 {
-    // J8 the collaborator's work, J10 conforming orders and client credit, J12 paying collaborators.
+    // The collaborator's work, conforming orders and client credit, paying collaborators.
     public class WorkTests : OrderTestBase
     {
         /// <summary>
