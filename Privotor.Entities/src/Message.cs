@@ -1,5 +1,6 @@
 using System;
 using PhantomDb.Entidades;
+using Privotor.Entities.Enums;
 namespace Privotor.Entities
 {
 	[Tabla( "message" )]
@@ -61,8 +62,8 @@ namespace Privotor.Entities
 		[IgnorarAtributo]
 		public bool IsViewed
 		{
-			// Reads only bit 0x1, so the delete bits 0x2 and 0x4 do not affect it.
-			get { return ((state & 0x1) != 0); }
+			// Reads only the ReceptorView bit, so the delete bits do not affect it.
+			get { return ((state & (short)MessageState.ReceptorView) != 0); }
 		}
 
 		/// <summary>
@@ -72,7 +73,7 @@ namespace Privotor.Entities
 		{
 			// Bitwise or yields int, so the result is converted back to Int16; setting a bit
 			// already set changes nothing, and none of these setters clears a bit.
-			state = Convert.ToInt16(state | 0x1);
+			state = Convert.ToInt16(state | (short)MessageState.ReceptorView);
 		}
 				
 		/// <summary>
@@ -80,8 +81,9 @@ namespace Privotor.Entities
 		/// </summary>
 		public void SetSenderDeleted()
 		{
-			// 0x4 marks the sender's deletion and 0x2 the receiver's; e.g. state 1 becomes 5 here.
-			state = Convert.ToInt16(state | 0x4);
+			// SenderDelete marks the sender's deletion and ReceptorDelete the receiver's; e.g. state
+			// 1 becomes 5 here.
+			state = Convert.ToInt16(state | (short)MessageState.SenderDelete);
 		}
 
 		/// <summary>
@@ -89,7 +91,7 @@ namespace Privotor.Entities
 		/// </summary>
 		public void SetReceiverDeleted()
 		{
-			state = Convert.ToInt16(state | 0x2);
+			state = Convert.ToInt16(state | (short)MessageState.ReceptorDelete);
 		}
 
 		public class T
