@@ -397,7 +397,7 @@ namespace Privotor.BL.Services
             // appear only once this entry is rebuilt.
             return Modules.CacheModule.Long.Get<List<ClientCCItem>>("GenerateClientCC." + userId, delegate
             {
-                // Creditchargle são debito, Creditdischanrge são creditos
+                // Creditcharge são debito, Creditdischarge são creditos
 
                 // Cada caja es un item
                 // Los items son:
