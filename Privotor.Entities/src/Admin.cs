@@ -19,7 +19,7 @@ namespace Privotor.Entities
 			 { }
 
 			public static readonly string _Name = "admin";
-			public static readonly new int _Attributes = 1;
+			public static readonly int _Attributes = 1;
 			public static readonly string User_iduser = "user_iduser";
 		}
 	}

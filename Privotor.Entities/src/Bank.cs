@@ -38,7 +38,7 @@ namespace Privotor.Entities
 			/// <summary>
 			/// Counts the three persisted properties; raise it whenever a column is added.
 			/// </summary>
-			public static readonly new int _Attributes = 3;
+			public static readonly int _Attributes = 3;
 			public static readonly string Idbank = "idbank";
 			public static readonly string Name = "name";
 			public static readonly string Enabled = "enabled";

@@ -52,7 +52,7 @@ namespace Privotor.Entities
 			 { }
 
 			public static readonly string _Name = "client";
-			public static readonly new int _Attributes = 4;
+			public static readonly int _Attributes = 4;
 			/// <summary>
 			/// These strings must match the database columns exactly, and _Attributes counts them.
 			/// </summary>

@@ -90,7 +90,7 @@ namespace Privotor.Entities
 			/// <summary>
 			/// Six, not seven, because Name is ignored and not counted.
 			/// </summary>
-			public static readonly new int _Attributes = 6;
+			public static readonly int _Attributes = 6;
 			public static readonly string User_iduser = "user_iduser";
 			public static readonly string Cuit = "cuit";
 			public static readonly string Money = "money";

@@ -67,7 +67,7 @@ namespace Privotor.Entities
 			 { }
 
 			public static readonly string _Name = "creditCharge";
-			public static readonly new int _Attributes = 6;
+			public static readonly int _Attributes = 6;
 			public static readonly string Idcreditcharge = "idcreditCharge";
 			/// <summary>
 			/// Columns use camel case (chargeDate) while properties do not; keep the strings as the

@@ -74,7 +74,7 @@ namespace Privotor.Entities
 			 { }
 
 			public static readonly string _Name = "creditDischarge";
-			public static readonly new int _Attributes = 7;
+			public static readonly int _Attributes = 7;
 			public static readonly string Idcreditdischarge = "idcreditDischarge";
 			/// <summary>
 			/// Property Mdate maps to column mDate, and this string must keep that case.

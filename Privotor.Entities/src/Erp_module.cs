@@ -46,7 +46,7 @@ namespace Privotor.Entities
 			 { }
 
 			public static readonly string _Name = "erp_module";
-			public static readonly new int _Attributes = 4;
+			public static readonly int _Attributes = 4;
 			public static readonly string Idmodule = "idmodule";
 			public static readonly string Name = "name";
 			public static readonly string Cost = "cost";

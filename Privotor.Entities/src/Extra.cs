@@ -40,7 +40,7 @@ namespace Privotor.Entities
 			 { }
 
 			public static readonly string _Name = "extra";
-			public static readonly new int _Attributes = 3;
+			public static readonly int _Attributes = 3;
 			public static readonly string Idextra = "idextra";
 			public static readonly string Value = "value";
 			public static readonly string User_iduser = "user_iduser";

@@ -112,7 +112,7 @@ namespace Privotor.Entities
 			/// <summary>
 			/// Seven persisted columns; add to this count whenever a property is mapped.
 			/// </summary>
-			public static readonly new int _Attributes = 7;
+			public static readonly int _Attributes = 7;
 			public static readonly string Idjob = "idjob";
 			public static readonly string Name = "name";
 			public static readonly string Cuantificable = "cuantificable";

@@ -40,7 +40,7 @@ namespace Privotor.Entities
 			 { }
 
 			public static readonly string _Name = "job_has_orderTemplate";
-			public static readonly new int _Attributes = 3;
+			public static readonly int _Attributes = 3;
 			public static readonly string Idjob = "idjob";
 			public static readonly string Idtemplate = "idtemplate";
 			public static readonly string Quantity = "quantity";

@@ -55,7 +55,7 @@ namespace Privotor.Entities
 			 { }
 
 			public static readonly string _Name = "log";
-			public static readonly new int _Attributes = 5;
+			public static readonly int _Attributes = 5;
 			public static readonly string Idlog = "idlog";
 			/// <summary>
 			/// The columns logType and logDate are camel case; keep these strings as they are.

@@ -57,7 +57,7 @@ namespace Privotor.Entities
 			 { }
 
 			public static readonly string _Name = "money";
-			public static readonly new int _Attributes = 5;
+			public static readonly int _Attributes = 5;
 			public static readonly string Idmoney = "idmoney";
 			public static readonly string Updated = "updated";
 			public static readonly string Name = "name";

@@ -71,7 +71,7 @@ namespace Privotor.Entities
 			 { }
 
 			public static readonly string _Name = "notification";
-			public static readonly new int _Attributes = 7;
+			public static readonly int _Attributes = 7;
 			public static readonly string Idnotification = "idnotification";
 			/// <summary>
 			/// notifdate stays all lower case, unlike the camel case date columns of other tables.

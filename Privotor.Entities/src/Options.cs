@@ -38,7 +38,7 @@ namespace Privotor.Entities
 			 { }
 
 			public static readonly string _Name = "options";
-			public static readonly new int _Attributes = 3;
+			public static readonly int _Attributes = 3;
 			public static readonly string Idoption = "idoption";
 			public static readonly string Valor = "valor";
 			public static readonly string Description = "description";

@@ -169,7 +169,7 @@ namespace Privotor.Entities
 			/// <summary>
 			/// Sixteen persisted columns; Tag is not counted.
 			/// </summary>
-			public static readonly new int _Attributes = 16;
+			public static readonly int _Attributes = 16;
 			public static readonly string Idorder = "idorder";
 			public static readonly string Creationdate = "creationDate";
 			public static readonly string Opendate = "openDate";

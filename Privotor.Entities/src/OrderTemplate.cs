@@ -72,7 +72,7 @@ namespace Privotor.Entities
 			/// <summary>
 			/// Five persisted columns; Jobs is not counted.
 			/// </summary>
-			public static readonly new int _Attributes = 5;
+			public static readonly int _Attributes = 5;
 			public static readonly string Idordertemplate = "idorderTemplate";
 			public static readonly string Templatename = "templateName";
 			public static readonly string Description = "description";

@@ -60,7 +60,7 @@ namespace Privotor.Entities
 			/// <summary>
 			/// Five persisted columns; keep this count in step with the mapped properties.
 			/// </summary>
-			public static readonly new int _Attributes = 5;
+			public static readonly int _Attributes = 5;
 			public static readonly string File = "file";
 			public static readonly string Filedate = "filedate";
 			public static readonly string Description = "description";

@@ -62,7 +62,7 @@ namespace Privotor.Entities
 			 { }
 
 			public static readonly string _Name = "orderattach_has_worker";
-			public static readonly new int _Attributes = 5;
+			public static readonly int _Attributes = 5;
 			public static readonly string Orderattach_file = "orderattach_file";
 			public static readonly string Orderattach_order_idorder = "orderattach_order_idorder";
 			public static readonly string Worker_user_iduser = "worker_user_iduser";

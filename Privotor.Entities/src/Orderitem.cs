@@ -158,7 +158,7 @@ namespace Privotor.Entities
 			/// <summary>
 			/// Fourteen persisted columns; Tag is not counted.
 			/// </summary>
-			public static readonly new int _Attributes = 14;
+			public static readonly int _Attributes = 14;
 			public static readonly string Idorderitem = "idorderItem";
 			public static readonly string Description = "description";
 			public static readonly string Statuss = "statuss";

@@ -414,7 +414,7 @@ namespace Privotor.BL.Services
                 var dao = new UserDAO();
                 return !DataSetHelper.IsEmpty(dao.ExecuteQuery("SELECT VERSION();"));
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 return false;
             }
