@@ -152,8 +152,8 @@ namespace Privotor.BL.Services
                         // quantity.
                         if (item.Idorderitem <= 0)
                         {
-                            // Always true here for users other than collaborators, whose new
-                            // items are the only ones that start as Unstarted.
+                            // New items start as Unstarted unless a collaborator adds them; a
+                            // collaborator's new items keep the status they came with.
                             if (logged.Type != (short)UserType.Colaborator)
                                 item.Statuss = (short)OrderItemStatus.Unstarted;
                             item.Order_idorder = currentOrder.Idorder;
